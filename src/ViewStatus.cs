@@ -1,0 +1,10 @@
+using System;
+
+/// <summary>
+/// Bare status code reply.
+/// </summary>
+[System.Serializable]
+public class ViewStatus
+{
+    public int status;
+}

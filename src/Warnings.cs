@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// An empty component that adds no behaviour.
+/// </summary>
+public class Warnings : MonoBehaviour 
+{
+}
