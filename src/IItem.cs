@@ -1,0 +1,11 @@
+using System.Collections;
+
+/// <summary>
+/// Power-up item: finds what it acts on, applies its effect and removes itself.
+/// </summary>
+public interface IItem
+{
+    void GetObjects();
+    void DoAction();
+    IEnumerator Destroy();
+}

@@ -1,0 +1,3 @@
+namespace Lambda_App
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Fake touch kept by InputHelper.
+/// </summary>
+public class TouchCreator
+{
+}

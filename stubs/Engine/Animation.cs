@@ -1,0 +1,71 @@
+// Stand-in for Unity's Animator: it keeps parameters and a current state. The controller assets are
+// not here, so whoever plays the scene moves the state (EnterState, UpdateState), and the attached
+// StateMachineBehaviours get their callbacks as Unity would deliver them.
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public class RuntimeAnimatorController : Object { }
+    public class AnimatorOverrideController : RuntimeAnimatorController { }
+
+    public struct AnimatorStateInfo
+    {
+        internal string stateName;
+        public float normalizedTime { get; internal set; }
+        public bool IsName(string name) => stateName == name;
+    }
+
+    public class StateMachineBehaviour : ScriptableObject
+    {
+        public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+        public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+        public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+    }
+    public class ScriptableObject : Object { }
+
+    public class Animator : Behaviour, ICloneHook
+    {
+        Dictionary<string, object> parameters = new Dictionary<string, object>();
+        List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>();
+        AnimatorStateInfo state = new AnimatorStateInfo { stateName = "New State" };
+        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+        public float speed { get; set; } = 1;
+
+        void ICloneHook.AfterClone()
+        {
+            parameters = new Dictionary<string, object>(parameters);
+            behaviours = behaviours.Select(b => (StateMachineBehaviour)b.ShallowCopy()).ToList();
+        }
+
+        public void SetTrigger(string name) => parameters[name] = true;
+        public void ResetTrigger(string name) => parameters.Remove(name);
+        public void SetBool(string name, bool value) => parameters[name] = value;
+        public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && v is bool b && b;
+        public void SetFloat(string name, float value) => parameters[name] = value;
+        public float GetFloat(string name) => parameters.TryGetValue(name, out var v) && v is float f ? f : 0;
+        public void SetInteger(string name, int value) => parameters[name] = value;
+        /// <summary>Whether a trigger was set since the last Rebind.</summary>
+        public bool IsTriggerSet(string name) => GetBool(name);
+        public void Rebind() { parameters.Clear(); state = new AnimatorStateInfo { stateName = "New State" }; }
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => state;
+        public void Play(string stateName) => EnterState(stateName);
+
+        public void AddBehaviour(StateMachineBehaviour behaviour) => behaviours.Add(behaviour);
+        public T GetBehaviour<T>() where T : StateMachineBehaviour => behaviours.OfType<T>().FirstOrDefault();
+
+        /// <summary>Leaves the current state (OnStateExit) and enters the named one (OnStateEnter).</summary>
+        public void EnterState(string stateName)
+        {
+            foreach (var b in behaviours.ToList()) b.OnStateExit(this, state, 0);
+            state = new AnimatorStateInfo { stateName = stateName };
+            foreach (var b in behaviours.ToList()) b.OnStateEnter(this, state, 0);
+        }
+        /// <summary>Advances the current state to the given normalized time (OnStateUpdate).</summary>
+        public void UpdateState(float normalizedTime)
+        {
+            state.normalizedTime = normalizedTime;
+            foreach (var b in behaviours.ToList()) b.OnStateUpdate(this, state, 0);
+        }
+    }
+}
