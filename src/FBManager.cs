@@ -165,11 +165,12 @@ public class FBManager : MonoBehaviour
 
     public static bool isLoadOrDownloadImg;
     /// <summary>
-    /// The parameter is not read; the branch depends only on the imgTexture field, and a null call
-    /// loads from cache when present.
+    /// A given picture becomes the own picture, is cached and uploaded; a null call with no own
+    /// picture loads from cache when present.
     /// </summary>
     public void DownloadAndCacheOwnImg(Texture2D img)
     {
+        if (img != null) imgTexture = img;
         if (imgTexture != null)
         {
             isLoadOrDownloadImg = true;

@@ -114,7 +114,7 @@ public class GameManager {
 
     public void RecorreTransaccionesCoinsPendientes()
     {
-        if (GameManager.instance.userData.mainId > 0)
+        if (GameManager.instance.userData.mainId > 0 && GameManager.instance.userData.viewCoins != null)
         {
             foreach (var coins in GameManager.instance.userData.viewCoins)
             {

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -19,11 +21,40 @@ public abstract class GameTest : IDisposable
         Engine.Reset();
         GameManager.instance = null;
         Firebase.Messaging.FirebaseMessaging.Reset();
+        lock (WWW.Sent) WWW.Sent.Clear();
     }
 
-    public void Dispose()
+    /// <summary>Plays the launch as the Player does: LogoLoading, then Empty.</summary>
+    protected static void Launch()
+    {
+        Program.RegisterLaunchScenes();
+        SceneManager.LoadScene("LogoLoading");
+    }
+
+    /// <summary>Runs frames until the scene is open and no loading is going on.</summary>
+    protected static bool RunUntilScene(string scene) =>
+        Engine.RunUntil(() => SceneManager.Loaded.LastOrDefault() == scene && !(ScreenManager.instance?.isLoading ?? false));
+
+    public virtual void Dispose()
     {
         Engine.Reset();
         Directory.Delete(dataPath, true);
+    }
+}
+
+/// <summary>A test that also has the game server stand-in, which every web request goes to.</summary>
+public abstract class ServerTest : GameTest
+{
+    protected readonly GameServer server = GameServer.Start();
+
+    protected ServerTest()
+    {
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
+    }
+
+    public override void Dispose()
+    {
+        base.Dispose();
+        server.Dispose();
     }
 }

@@ -1,0 +1,130 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Facebook.Unity;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class AccountTests : ServerTest
+{
+    GameManager gm => GameManager.Instance;
+    string OwnPicture => Application.persistentDataPath + "/FriendImages/my_own_img";
+
+    public AccountTests()
+    {
+        FB.Profile = null;
+        MNPopup.Shown.Clear();
+        Launch();
+        Assert.True(RunUntilScene("Main"));
+    }
+
+    [Fact]
+    public void EmailSignUpStoresTheAccountReplaysCoinsAndUploadsTheAvatar()
+    {
+        gm.ReportCoins(15, "Arcade", 0);
+        var avatar = new Texture2D(64, 32);
+        Cloud.instance.SignUp("ana@mail.test", "secret", "Ana", avatar);
+        Assert.True(RunUntilScene("Challenge"));
+        Assert.True(Engine.RunUntil(() => server.Players[0].imgSrc.Contains("avatar")));
+
+        var player = server.Players.Single();
+        Assert.True(gm.userData.isLogged);
+        Assert.Equal(player.id, gm.userData.mainId);
+        Assert.Equal(player.userToken, gm.userData.userToken);
+        Assert.Equal((int)STATUS.ONLINE, player.status);
+        Assert.Equal(15, player.balance);
+        Assert.Empty(gm.userData.viewCoins);
+        Assert.True(PersistentUserData.LoadUserData().isLogged);
+        Assert.Equal(avatar.EncodeToPNG(), File.ReadAllBytes(OwnPicture));
+        Assert.Equal(avatar.EncodeToPNG(), server.Images[player.imgSrc.Split('/').Last()]);
+    }
+
+    [Fact]
+    public void LogInWithAStoredAccountAndARefusedLogIn()
+    {
+        server.Players.Add(new GameServer.Player { id = 1, email = "bo@mail.test", password = "pw", name = "Bo", userToken = "tok1", imgSrc = server.Url + "/images/default.png" });
+
+        Cloud.instance.LogIn("bo@mail.test", "wrong");
+        Assert.True(Engine.RunUntil(() => MNPopup.Shown.Count == 1));
+        Assert.Equal("Error", MNPopup.Shown[0].title);
+        Assert.False(gm.userData.isLogged);
+        Assert.Equal(0, gm.userData.mainId);
+
+        Cloud.instance.LogIn("bo@mail.test", "pw");
+        Assert.True(RunUntilScene("Challenge"));
+        Assert.True(gm.userData.isLogged);
+        Assert.Equal(1, gm.userData.mainId);
+        Assert.Equal("tok1", gm.userData.userToken);
+        Assert.Equal((int)STATUS.ONLINE, server.Players[0].status);
+    }
+
+    [Fact]
+    public void FacebookLogInFillsTheProfileSignsUpAndCachesTheOwnPicture()
+    {
+        FB.Profile = new FacebookProfile { Id = "1001", FirstName = "Carla", LastName = "Diaz", Email = "carla@mail.test", AppLink = "https://app.link/x", Friends = { ["2002"] = "Dani" } };
+        FBManager.Instance.ButtonLogin();
+        Assert.True(RunUntilScene("Challenge"));
+        Assert.True(Engine.RunUntil(() => server.Players[0].imgSrc.Contains("avatar")));
+
+        var player = server.Players.Single();
+        Assert.Equal("1001", player.facebookId);
+        Assert.Equal("Carla", player.name);
+        Assert.Equal(player.id, gm.userData.mainId);
+        Assert.Equal("Diaz", gm.userData.fbLastName);
+        Assert.Equal("carla@mail.test", gm.userData.email);
+        Assert.Equal("https://app.link/x", gm.userData.fbAppLinkURL);
+        Assert.Equal("Dani", ((Dictionary<string, object>)gm.userData.fbFriends.Single())["name"]);
+        Assert.True(File.Exists(OwnPicture));
+
+        var image = new GameObject("avatar").AddComponent<Image>();
+        FBManager.Instance.loadImgUser(image);
+        Assert.True(Engine.RunUntil(() => image.sprite != null));
+        Assert.Equal(128, image.sprite.texture.width);
+    }
+
+    [Fact]
+    public void CancelledFacebookLogInLeavesThePlayerLoggedOut()
+    {
+        FBManager.Instance.ButtonLogin();
+        Engine.Run(1f);
+        Assert.False(gm.userData.isFBLoggedIn);
+        Assert.Empty(server.Players);
+    }
+
+    [Fact]
+    public void LogOutWipesTheProfileAndThePictureAndRestarts()
+    {
+        Cloud.instance.SignUp("eva@mail.test", "pw", "Eva", new Texture2D(8, 8));
+        Assert.True(RunUntilScene("Challenge"));
+        Assert.True(File.Exists(OwnPicture));
+        var about = new GameObject("About").AddComponent<AboutBH>();
+        about.logOut = new GameObject("LogOut").AddComponent<Button>();
+
+        about.LogOut();
+        Assert.True(Engine.RunUntil(() => UnityEngine.SceneManagement.SceneManager.Loaded.Count(s => s == "Main") == 2));
+
+        Assert.Equal(0, PersistentUserData.LoadUserData().mainId);
+        Assert.False(gm.userData.isLogged);
+        Assert.False(File.Exists(OwnPicture));
+        Assert.Equal((int)STATUS.OFFLINE, server.Players[0].status);
+        Assert.Contains("LogoLoading", UnityEngine.SceneManagement.SceneManager.Loaded.Skip(3));
+    }
+
+    [Fact]
+    public void PauseAndResumeReportTheStatusOnlyWithAServerId()
+    {
+        Cloud.instance.OnApplicationPause(true);
+        Engine.Run(0.5f);
+        Assert.DoesNotContain(WWW.Sent, r => r.Contains("/status"));
+
+        server.Players.Add(new GameServer.Player { id = 1, email = "fay@mail.test", password = "pw", userToken = "t", imgSrc = "" });
+        Cloud.instance.LogIn("fay@mail.test", "pw");
+        Assert.True(RunUntilScene("Challenge"));
+        Assert.True(Engine.RunUntil(() => server.Players[0].status == (int)STATUS.ONLINE));
+        Cloud.instance.OnApplicationPause(true);
+        Assert.True(Engine.RunUntil(() => server.Players[0].status == (int)STATUS.OFFLINE));
+        Cloud.instance.OnApplicationPause(false);
+        Assert.True(Engine.RunUntil(() => server.Players[0].status == (int)STATUS.ONLINE));
+    }
+}
