@@ -1,0 +1,53 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Builds what a screen's scene would hold, since scenes are not written: each public field that
+/// is still empty gets a child object (with the component the field asks for), and sprite lists
+/// get blank sprites.
+/// </summary>
+static class TestScene
+{
+    public static T Fill<T>(T c) where T : Component
+    {
+        foreach (var f in c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+        {
+            var v = f.GetValue(c);
+            if (v != null && !(v is UnityEngine.Object o && !o) && !(v is Array a && a.Length == 0)) continue;
+            if (f.FieldType == typeof(GameObject)) f.SetValue(c, Child(c.transform, f.Name));
+            else if (f.FieldType == typeof(Transform)) f.SetValue(c, Child(c.transform, f.Name).transform);
+            else if (typeof(Component).IsAssignableFrom(f.FieldType)) f.SetValue(c, Child(c.transform, f.Name).AddComponent(f.FieldType));
+            else if (f.FieldType == typeof(Sprite[])) f.SetValue(c, Enumerable.Range(1, 6).Select(i => Sprite.Create(new Texture2D(1, 1) { name = "sprite" + i }, new Rect(0, 0, 1, 1), Vector2.zero)).ToArray());
+        }
+        return c;
+    }
+
+    public static GameObject Child(Transform parent, string name)
+    {
+        var g = new GameObject(name);
+        g.transform.SetParent(parent);
+        return g;
+    }
+
+    /// <summary>A scroll view with its Viewport/Content, as the list screens have.</summary>
+    public static GameObject ScrollView(Transform parent, string name)
+    {
+        var sv = Child(parent, name);
+        sv.AddComponent<ScrollRect>();
+        Child(Child(sv.transform, "Viewport").transform, "Content");
+        return sv;
+    }
+
+    public static Transform Content(GameObject scrollView) => scrollView.transform.Find("Viewport/Content");
+
+    /// <summary>A prefab with the component T, its fields filled.</summary>
+    public static GameObject Prefab<T>(string name) where T : Component
+    {
+        var g = Engine.Prefab(new GameObject(name));
+        Fill(g.AddComponent<T>());
+        return g;
+    }
+}
