@@ -186,19 +186,21 @@ public class ControlButtons : MonoBehaviour
     {
         AudioController.Play(Settings.listAudios[AUDIOS.BOTON]);
         Singleton<Cloud>.instance.InviteFriend(fb_id);
+        FBManager.Instance.Invite(fb_id);
         // Disabled after one tap so the same friend is not invited twice from this row.
         transform.Find("Invite_btn").GetComponent<Button>().interactable = false;
     }
     public void InviteAll()
     {
         AudioController.Play(Settings.listAudios[AUDIOS.BOTON]);
-        // fb_ids is filled here but not read anywhere in this method.
+        // fb_ids collects every friend for one Facebook request.
         List<object> fb_ids = new List<object>();
         foreach (var item in nonInvitedFriends)
         {
             Singleton<Cloud>.instance.InviteFriend(item.facebook_id);
             fb_ids.Add(item.facebook_id);
         }
+        FBManager.Instance.Invite(fb_ids);
         transform.Find("Invite Them").GetComponent<Button>().interactable = false;
     }
     public void GoToProfile(string currenScene)

@@ -13,7 +13,6 @@ public class AccountTests : ServerTest
 
     public AccountTests()
     {
-        FB.Profile = null;
         MNPopup.Shown.Clear();
         Launch();
         Assert.True(RunUntilScene("Main"));

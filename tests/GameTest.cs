@@ -22,6 +22,9 @@ public abstract class GameTest : IDisposable
         GameManager.instance = null;
         Firebase.Messaging.FirebaseMessaging.Reset();
         lock (WWW.Sent) WWW.Sent.Clear();
+        Facebook.Unity.FB.LogOut();
+        Facebook.Unity.FB.Profile = null;
+        Facebook.Unity.FB.Requests.Clear();
     }
 
     /// <summary>Plays the launch as the Player does: LogoLoading, then Empty.</summary>

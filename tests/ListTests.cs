@@ -2,28 +2,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class ListTests : ServerTest
+public class RankingTests : ListTests
 {
-    GameManager gm => GameManager.Instance;
-
-    public ListTests()
-    {
-        Launch();
-        Assert.True(RunUntilScene("Main"));
-    }
-
-    /// <summary>Signs a player up through the game and gives it coins through a coin report.</summary>
-    int SignUp(string name, int coins)
-    {
-        int scenes = UnityEngine.SceneManagement.SceneManager.Loaded.Count;
-        Cloud.instance.SignUp(name + "@mail.test", "pw", name, null);
-        Assert.True(Engine.RunUntil(() => UnityEngine.SceneManagement.SceneManager.Loaded.Count > scenes));
-        Assert.True(RunUntilScene("Challenge"));
-        gm.ReportCoins(coins, "Arcade", 0);
-        Assert.True(Engine.RunUntil(() => gm.userData.viewCoins.Count == 0));
-        return gm.userData.mainId;
-    }
-
     [Fact]
     public void RankingsListWorldFriendsAndArcadeFromTheServer()
     {
@@ -43,7 +23,7 @@ public class ListTests : ServerTest
             ranking.marker = ranking.markerArcade = TestScene.Prefab<ControlButtons>("marker");
             TestScene.Fill(ranking);
         });
-        Assert.True(Engine.RunUntil(() => TestScene.Content(ranking.svArcade).childCount == 2 && TestScene.Content(ranking.svWorld).childCount == 2));
+        Assert.True(Engine.RunUntil(() => TestScene.Content(ranking.svArcade).childCount == 2 && TestScene.Content(ranking.svWorld).childCount == 2 && TestScene.Content(ranking.svFriends).childCount == 1));
 
         var world = TestScene.Content(ranking.svWorld).Cast<Transform>().Select(t => t.GetComponent<ControlButtons>()).ToList();
         Assert.Equal(new[] { "Bo", "Ana" }, world.Select(r => r.cName.text));
@@ -59,5 +39,80 @@ public class ListTests : ServerTest
         Assert.False(ranking.svWorld.activeSelf);
         ranking.ButtonFriends();
         Assert.True(ranking.svFriends.activeSelf && ranking.containerFriends.activeSelf);
+    }
+}
+
+public abstract class ListTests : ServerTest
+{
+    protected GameManager gm => GameManager.Instance;
+
+    protected ListTests()
+    {
+        Launch();
+        Assert.True(RunUntilScene("Main"));
+    }
+
+    /// <summary>Signs a player up through the game and gives it coins through a coin report.</summary>
+    protected int SignUp(string name, int coins)
+    {
+        int scenes = UnityEngine.SceneManagement.SceneManager.Loaded.Count;
+        Cloud.instance.SignUp(name + "@mail.test", "pw", name, null);
+        Assert.True(Engine.RunUntil(() => UnityEngine.SceneManagement.SceneManager.Loaded.Count > scenes));
+        Assert.True(RunUntilScene("Challenge"));
+        gm.ReportCoins(coins, "Arcade", 0);
+        Assert.True(Engine.RunUntil(() => gm.userData.viewCoins.Count == 0));
+        return gm.userData.mainId;
+    }
+}
+
+public class ChallengeListTests : ListTests
+{
+    [Fact]
+    public void ChallengeListsShowWorldFriendsAndOnlinePlayersAndInvitesGoOut()
+    {
+        int ana = SignUp("Ana", 30);
+        Cloud.instance.OnApplicationPause(true);
+        int bo = SignUp("Bo", 50);
+        Assert.True(Engine.RunUntil(() => server.Players[0].status == (int)STATUS.OFFLINE && server.Players[1].status == (int)STATUS.ONLINE));
+        SignUp("Cy", 20);
+
+        ChallengeBH challenge = null;
+        Engine.Build(() =>
+        {
+            challenge = new GameObject("Challenge").AddComponent<ChallengeBH>();
+            foreach (var sv in new[] { "svWorld", "svFriends", "svOnline" })
+                typeof(ChallengeBH).GetField(sv).SetValue(challenge, TestScene.ScrollView(challenge.transform, sv));
+            challenge.puesto = TestScene.Prefab<ControlButtons>("puesto");
+            challenge.inviteAllObject = TestScene.Prefab<ControlButtons>("inviteAll");
+            challenge.nonInvited = TestScene.Prefab<ControlButtons>("nonInvited");
+            challenge.invited = TestScene.Prefab<ControlButtons>("invited");
+            TestScene.Fill(challenge);
+        });
+        Assert.True(Engine.RunUntil(() => TestScene.Content(challenge.svWorld).childCount == 2 && TestScene.Content(challenge.svOnline).childCount == 1));
+
+        var world = TestScene.Content(challenge.svWorld).Cast<Transform>().Select(t => t.GetComponent<ControlButtons>()).ToList();
+        Assert.Equal(new[] { "Bo", "Ana" }, world.Select(r => r.cName.text));
+        Assert.Equal(new[] { bo, ana }, world.Select(r => r.user_id));
+        Assert.Equal("Bo", TestScene.Content(challenge.svOnline).GetChild(0).GetComponent<ControlButtons>().cName.text);
+        Assert.Equal(0, TestScene.Content(challenge.svFriends).childCount);
+
+        Facebook.Unity.FB.Profile = new Facebook.Unity.FacebookProfile { Id = "9009" };
+        Facebook.Unity.FB.LogInWithReadPermissions();
+        var row = TestScene.Content(challenge.svWorld).GetChild(0).GetComponent<ControlButtons>();
+        TestScene.Child(row.transform, "Invite_btn").AddComponent<UnityEngine.UI.Button>();
+        row.fb_id = "3003";
+        row.Invite();
+        Assert.True(Engine.RunUntil(() => server.Invites.Count == 1));
+        Assert.Equal("3003", server.Invites[0].friend_facebook_id);
+        Assert.Equal(gm.userData.mainId, server.Invites[0].player_referrer_id);
+        Assert.Equal(new[] { "3003" }, Facebook.Unity.FB.Requests.Single());
+        Assert.True(challenge.cvInvited.activeSelf && challenge.ivitedScreen.activeSelf);
+        Assert.False(row.transform.Find("Invite_btn").GetComponent<UnityEngine.UI.Button>().interactable);
+
+        row.nonInvitedFriends = new System.Collections.Generic.List<InfoRanking> { new InfoRanking { facebook_id = "4004" }, new InfoRanking { facebook_id = "5005" } };
+        TestScene.Child(row.transform, "Invite Them").AddComponent<UnityEngine.UI.Button>();
+        row.InviteAll();
+        Assert.True(Engine.RunUntil(() => server.Invites.Count == 3));
+        Assert.Equal(new[] { "4004", "5005" }, Facebook.Unity.FB.Requests.Last());
     }
 }
