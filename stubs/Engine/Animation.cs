@@ -30,7 +30,6 @@ namespace UnityEngine
         List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>();
         AnimatorStateInfo state = new AnimatorStateInfo { stateName = "New State" };
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-        public float speed { get; set; } = 1;
 
         void ICloneHook.AfterClone()
         {
@@ -45,8 +44,6 @@ namespace UnityEngine
         public void SetFloat(string name, float value) => parameters[name] = value;
         public float GetFloat(string name) => parameters.TryGetValue(name, out var v) && v is float f ? f : 0;
         public void SetInteger(string name, int value) => parameters[name] = value;
-        /// <summary>Whether a trigger was set since the last Rebind.</summary>
-        public bool IsTriggerSet(string name) => GetBool(name);
         public void Rebind() { parameters.Clear(); state = new AnimatorStateInfo { stateName = "New State" }; }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => state;
         public void Play(string stateName) => EnterState(stateName);

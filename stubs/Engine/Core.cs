@@ -31,8 +31,7 @@ namespace UnityEngine
             if (go) go.transform.root.gameObject.persistent = true;
         }
         public static Object FindObjectOfType(Type type) =>
-            (Object)Engine.LiveObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.comps).FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed)
-            ?? Engine.LiveObjects().FirstOrDefault(g => type == typeof(GameObject) && g.activeInHierarchy);
+            Engine.LiveObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.comps).FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
 
         public static T Instantiate<T>(T original) where T : Object => Instantiate(original, null);

@@ -39,7 +39,7 @@ public class iTween : MonoBehaviour
     public static void Stop(GameObject target)
     {
         if (!target) return;
-        foreach (var t in target.GetComponents()) t.End(false);
+        foreach (var t in target.GetComponentsInChildren<iTween>(true)) if (t.gameObject == target) t.End();
     }
 
     static void Launch(GameObject target, string kind, Hashtable args)
@@ -66,10 +66,10 @@ public class iTween : MonoBehaviour
         if (t < 1) return;
         Send("oncomplete", args.ContainsKey("oncompleteparams") ? args["oncompleteparams"] : null);
         if (args.ContainsKey("looptype") && args["looptype"].ToString() != "none") { elapsed = 0; begun = false; }
-        else End(true);
+        else End();
     }
 
-    void End(bool completed)
+    void End()
     {
         finished = true;
         tweens.Remove(args);
@@ -125,9 +125,4 @@ public class iTween : MonoBehaviour
             default: return t >= 1 ? 1 : 1 - Mathf.Pow(2, -10 * t);
         }
     }
-}
-
-static class iTweenTargets
-{
-    internal static iTween[] GetComponents(this GameObject g) => g.GetComponentsInChildren<iTween>(true) is var all ? Array.FindAll(all, t => t.gameObject == g) : null;
 }
