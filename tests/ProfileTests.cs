@@ -22,16 +22,27 @@ public class ProfileTests : ListTests
         profile.copa = TestScene.Prefab<Image>("copa");
         profile.generico = TestScene.Prefab<Animator>("generico");
         profile.defaultTexture = new Texture2D(2, 2);
+        foreach (var name in new[] { "containerWorld", "containerFriends" })
+        {
+            var container = TestScene.Child(profile.transform, name);
+            TestScene.Fill(container.AddComponent<AjusteMundial>());
+            TestScene.Child(container.transform, "TextMeshPro - InputField").AddComponent<TMPro.TMP_InputField>();
+            TestScene.Child(container.transform, "Slider").AddComponent<Slider>();
+            typeof(ProfileBH).GetField(name).SetValue(profile, container);
+        }
+        profile.ajusteApuesta = TestScene.Child(profile.transform, "ajusteApuesta");
+        TestScene.Fill(profile.ajusteApuesta.AddComponent<AjusteaPuesta>());
+        profile.ajusteApuesta.SetActive(false);
         TestScene.Fill(profile);
     });
 
     [Fact]
-    public void OwnAndFriendProfilesAreBuiltFromTheServersProfile()
+    public void OwnAndFriendProfilesAreBuiltFromTheServersProfileAndShareOrChallenge()
     {
         int ana = SignUp("Ana", 80);
         gm.ReportCoins(-50, "Store", 3);
         Assert.True(Engine.RunUntil(() => gm.userData.viewCoins.Count == 0));
-        SignUp("Bo", 20);
+        int bo = SignUp("Bo", 20);
         RegisterProfileScene();
 
         var list = TestScene.ScrollView(null, "svFriends");
@@ -48,13 +59,32 @@ public class ProfileTests : ListTests
         Assert.True(profile.buttonChallenge.activeSelf && profile.containerFriends.activeSelf);
         Assert.Equal("Jimenez", profile.charactersParent.GetChild(0).GetComponent<DataCharacter>().character.prefab_name);
 
+        profile.ChallengeProfile();
+        Assert.True(profile.ajusteApuesta.activeSelf);
+        Assert.Equal("20", AjusteaPuesta.instance.inputText.text);
+        AjusteaPuesta.instance.ButtonChallenge("Amigos");
+        Assert.True(Engine.RunUntil(() => server.Challenges.Count == 1));
+        Assert.Equal((bo, ana, 20), (server.Challenges[0].challenger, server.Challenges[0].challenged, server.Challenges[0].bet));
+        Assert.True(RunUntilScene("GameplayInfinito"));
+
+        Cloud.instance.LogIn("Ana@mail.test", "pw");
+        Assert.True(RunUntilScene("Challenge"));
         ControlScenes.instance.GoToProfile("Feed");
-        Assert.True(Engine.RunUntil(() => SceneManager.Loaded.Count(s => s == "Perfil") == 2 && !ScreenManager.instance.isLoading));
-        Assert.True(Engine.RunUntil(() => profile.userName.text == "Bo"));
-        Assert.Equal("20", profile.monedas.text);
-        Assert.Equal("2", profile.puesto.text);
+        Assert.True(RunUntilScene("Perfil"));
+        Assert.True(Engine.RunUntil(() => profile.userName.text == "Ana" && profile.heads != null && profile.heads.ContainsKey(11)));
+        Assert.Equal("1", profile.puesto.text);
         Assert.True(profile.perfilUser.activeSelf);
         Assert.False(profile.buttonChallenge.activeSelf);
         Assert.Equal("Feed", gm.prevProfileScene);
+        Assert.Contains(gm.userData.characters, c => c.id == 11);
+
+        var jimenez = profile.charactersParent.GetChild(0).GetComponent<DataCharacter>();
+        jimenez.ButtonCharacter();
+        Assert.Equal(11, gm.userData.idHead);
+        Assert.True(profile.cvCharacterDesc.activeSelf);
+        Facebook.Unity.FB.Profile = new Facebook.Unity.FacebookProfile { Id = "8008" };
+        Facebook.Unity.FB.LogInWithReadPermissions();
+        profile.SharePersonaje();
+        Assert.Equal(jimenez.character.shareImageUrl, Facebook.Unity.FB.Shared.Last().ToString());
     }
 }

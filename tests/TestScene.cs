@@ -20,9 +20,19 @@ static class TestScene
             if (f.FieldType == typeof(GameObject)) f.SetValue(c, Child(c.transform, f.Name));
             else if (f.FieldType == typeof(Transform)) f.SetValue(c, Child(c.transform, f.Name).transform);
             else if (typeof(Component).IsAssignableFrom(f.FieldType)) f.SetValue(c, Child(c.transform, f.Name).AddComponent(f.FieldType));
+            else if (f.FieldType.IsDefined(typeof(SerializableAttribute), false) && f.FieldType.GetConstructor(Type.EmptyTypes) != null) f.SetValue(c, Serialized(f.FieldType));
             else if (f.FieldType == typeof(Sprite[])) f.SetValue(c, Enumerable.Range(1, 6).Select(i => Sprite.Create(new Texture2D(1, 1) { name = "sprite" + i }, new Rect(0, 0, 1, 1), Vector2.zero)).ToArray());
         }
         return c;
+    }
+
+    /// <summary>A serialized field's value as the inspector holds it: its lists are empty, not null.</summary>
+    static object Serialized(Type type)
+    {
+        var v = Activator.CreateInstance(type);
+        foreach (var f in type.GetFields().Where(f => f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>)))
+            f.SetValue(v, Activator.CreateInstance(f.FieldType));
+        return v;
     }
 
     public static GameObject Child(Transform parent, string name)

@@ -226,12 +226,13 @@ namespace UnityEngine
         public static bool ClearCache() => true;
     }
 
-    /// <summary>Character bundles: the art is not available, so each asset asked for is a blank placeholder of that name.</summary>
+    /// <summary>Character bundles: the art is not available, so each asset asked for is a blank placeholder of that name
+    /// (a model is an object with an Animator and a renderer).</summary>
     public class AssetBundle : Object
     {
         public T LoadAsset<T>(string name) where T : Object
         {
-            Object asset = typeof(T) == typeof(GameObject) ? new GameObject(name)
+            Object asset = typeof(T) == typeof(GameObject) ? new GameObject(name, typeof(Animator), typeof(MeshRenderer))
                 : typeof(T) == typeof(Texture) || typeof(T) == typeof(Texture2D) ? new Texture2D(2, 2)
                 : (Object)Activator.CreateInstance(typeof(T));
             asset.name = name;

@@ -14,7 +14,8 @@ namespace UnityEngine
         string objectName = "";
         public virtual string name { get => objectName; set => objectName = value; }
 
-        static bool IsNull(Object o) => ReferenceEquals(o, null) || o.destroyed;
+        // A component made with new, not AddComponent, has no object behind it and compares equal to null.
+        static bool IsNull(Object o) => ReferenceEquals(o, null) || o.destroyed || o is Component { go: null };
         public static bool operator ==(Object x, Object y) => IsNull(x) || IsNull(y) ? IsNull(x) && IsNull(y) : ReferenceEquals(x, y);
         public static bool operator !=(Object x, Object y) => !(x == y);
         public static implicit operator bool(Object o) => !IsNull(o);

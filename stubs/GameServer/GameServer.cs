@@ -428,7 +428,7 @@ public class GameServer : IDisposable
         events = Registrations.Where(r => r.player_id == p.id).Select(r => new Copas { event_name = Event.name, team_name = Event.teams.First(t => t.team_id == r.team_id).team_name, team_logo = Event.teams.First(t => t.team_id == r.team_id).team_logo, share = "", cup_img = Url + "/images/default.png" }).ToList(),
     };
 
-    static List<Actions> Acts(params (int id, string link)[] a) => a.Select(x => new Actions { id_action = x.id, link = x.link ?? "", img_src = "" }).ToList();
+    static List<Actions> Acts(params (int id, string link)[] a) => a.Select(x => new Actions { id_action = x.id, link = x.link ?? "", img_src = x.link ?? "" }).ToList();
     static string LifeTime(string at) => DateTime.TryParse(at, out var t) ? (TimeSpan.FromHours(24) - (DateTime.Now - t)).ToString(@"hh\:mm\:ss") : "24:00:00";
     ChallengeInfo Info(Challenge c) => new ChallengeInfo { id = c.id, distractors = c.distractors.Select(d => new Disitractores { id = d }).ToList(), power_ups = c.powerUps.Select(d => new PowrUps { id = d }).ToList() };
     static Feed Card(string type, params Info[] info) => new Feed { type = type, info = info.ToList() };
@@ -457,18 +457,24 @@ public class GameServer : IDisposable
                 else if (c.state == "done" && c.winner == 0)
                     feed.Add(Card("draw", new Info { title = "Draw", description = "Draw against " + rival.name, challenged_name = rival.name, challenged_img = rival.imgSrc, coins = 0, action = Acts() }));
                 else if (c.state == "done" && c.winner == id)
-                    feed.Add(Card("won_challenge", new Info { title = "You won", description = "You beat " + rival.name, challenged_name = rival.name, challenged_img = rival.imgSrc, coins = c.bet, action = Acts((4, null)), img_src = URLs.urlShareVictory }));
+                    feed.Add(Card("won_challenge", new Info { title = "You won", description = "You beat " + rival.name, challenged_name = rival.name, challenged_img = rival.imgSrc, coins = c.bet, action = Acts((4, URLs.urlShareVictory)) }));
                 else if (c.state == "done")
                     feed.Add(Card("rematch", new Info { title = "Rematch", description = rival.name + " beat you", user_id = rival.id, challenger_name = rival.name, challenger_img = rival.imgSrc, coins = c.bet, current_coins = rival.balance, transit_coins = Transit(rival.id), action = Acts((6, null)) }));
             }
             foreach (var other in Players.Where(p => p.id != id).OrderByDescending(p => p.balance).Take(3))
                 feed.Add(Card("friend_suggestion", new Info { title = "Challenge " + other.name, description = other.balance + " coins", challenger_name = other.name, challenger_img = other.imgSrc, challenge_coins = other.balance, transit_coins = Transit(other.id), user_id = other.id, action = Acts((6, null)) }));
+            var invited = Invites.Where(i => i.player_referrer_id == id && !Players.Any(p => p.facebookId == i.friend_facebook_id)).Select(i => i.friend_facebook_id).Distinct().ToList();
+            if (invited.Count > 0)
+            {
+                feed.Add(Card("invite_all_friends", new Info { title = "Invite your friends", description = "Remind them to join", coins = 10, facebook_ids = invited.Select(f => new FacebookIDs { id_facebook = f }).ToList(), action = Acts((9, null)) }));
+                feed.Add(Card("invite_friend", invited.Select(f => new Info { name = f, coins = 10, id_facebook = f, img_src = Url + "/images/default.png", action = Acts((10, null)) }).ToArray()));
+            }
         }
         feed.Add(Card("ranking", Ranking(id, Players).Take(5).Select(r => new Info { name = r.name, coins = r.coins, transit_coins = r.transit_coins, position = r.position, last_position_dif = r.last_position_dif, badge_id = r.badge_id, user_id = r.user_id, img_src = r.img_src, is_me = r.is_me, action = Acts((6, null)) }).ToArray()));
         feed.Add(Card("event", new Info { title = Event.name, life_time = "48:00:00", event_id = Event.event_id, started = true, background = Event.background, action = Acts((11, null)) }));
         feed.Add(Card("store_item", new Info { title = "New characters", description = "Visit the store", life_time = "23:59:59", img_src = Url + "/images/default.png", action = Acts((2, null)) }));
         feed.Add(Card("advertisement", new Info { ad_coins = Store().ad_coins, img_src = Url + "/images/default.png", action = Acts((5, null)) }));
-        feed.Add(Card("info_tip", new Info { title = "Tip", description = "Head the ball to keep it up", img_src = Url + "/images/default.png", action = Acts((1, Url + "/images/default.png")) }));
+        feed.Add(Card("info_tip", new Info { title = "Tip", description = "Head the ball to keep it up", img_src = Url + "/images/default.png", action = Acts((1, Url + "/images/default.png"), (3, null), (4, Url + "/images/default.png")) }));
         return new ViewCards { has_event = Registrations.Any(r => r.player_id == id), feed = feed };
     }
 }

@@ -1,0 +1,157 @@
+using System;
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+public class FeedTests : ListTests
+{
+    static FeedBH feed;
+    static readonly string[] cardTypes = { "event", "store_item", "info_tip", "advertisement", "friend_suggestion", "recent_challenge", "pending_challenge",
+        "wait_challenge_answer", "rejected_challenge", "won_challenge", "draw", "rematch", "invite_all_friends", "invite_friend", "secret_challenge" };
+
+    /// <summary>What the feed scene holds: the list, a prefab for each card type, the event carousel, the bet panel.</summary>
+    static void RegisterFeedScene() => SceneManager.Register("Feed", () =>
+    {
+        feed = new GameObject("Feed").AddComponent<FeedBH>();
+        feed.mainParent = TestScene.Content(TestScene.ScrollView(feed.transform, "list"));
+        feed.cardPRefabs = cardTypes.Select(t => new CardPrefab { nombre = t, prefab = TestScene.Prefab<ControlButtons>(t) }).ToList();
+        var inviteAll = feed.cardPRefabs.Single(c => c.nombre == "invite_all_friends").prefab;
+        TestScene.Child(TestScene.Child(inviteAll.transform, "Coins").transform, "Invite all").AddComponent<Button>();
+        var invite = feed.cardPRefabs.Single(c => c.nombre == "invite_friend").prefab;
+        TestScene.Child(TestScene.Child(invite.transform, "inviteFriend").transform, "Invite").AddComponent<Button>();
+        feed.pendientesInvite = Engine.Prefab(TestScene.ScrollView(null, "pendientesInvite"));
+        feed.eventos = Engine.Prefab(new GameObject("eventos"));
+        var slides = new GameObject("slides", typeof(RectTransform)) { tag = "EventContent" };
+        slides.transform.SetParent(feed.eventos.transform);
+        TestScene.Child(feed.eventos.transform, "dots").tag = "EventIndex";
+        feed.eventos.AddComponent<ScrollRect>().content = (RectTransform)slides.transform;
+        feed.eventos.AddComponent<ScrollEvents>();
+        feed.indexEvent = Engine.Prefab(new GameObject("dot"));
+        TestScene.Child(feed.indexEvent.transform, "on").SetActive(false);
+        feed.ranking = Engine.Prefab(new GameObject("ranking"));
+        feed.rankingNormal = TestScene.Prefab<ControlButtons>("rankingNormal");
+        feed.rankingMe = TestScene.Prefab<ControlButtons>("rankingMe");
+        feed.noConnectionCard = Engine.Prefab(new GameObject("noConnectionCard"));
+        feed.playArcadeOffline = Engine.Prefab(new GameObject("playArcadeOffline"));
+        feed.containerFriends = TestScene.Child(feed.transform, "containerFriends");
+        TestScene.Fill(feed.containerFriends.AddComponent<AjusteMundial>());
+        TestScene.Child(feed.containerFriends.transform, "TextMeshPro - InputField").AddComponent<TMP_InputField>();
+        TestScene.Child(feed.containerFriends.transform, "Slider").AddComponent<Slider>();
+        feed.ajusteApuesta = TestScene.Child(feed.transform, "ajusteApuesta");
+        TestScene.Fill(feed.ajusteApuesta.AddComponent<AjusteaPuesta>());
+        feed.ajusteApuesta.SetActive(false);
+        TestScene.Fill(feed);
+    });
+
+    static ControlButtons Card(string type) => feed.mainParent.GetComponentsInChildren<ControlButtons>().First(c => c.name == type + "(Clone)");
+
+    bool OpenFeed(int cards)
+    {
+        ControlScenes.instance.GoToFeed();
+        return RunUntilScene("Feed") && Engine.RunUntil(() => feed.mainParent.childCount == cards);
+    }
+
+    [Fact]
+    public void FeedBuildsTheServersCardsAndEachActionDoesItsStep()
+    {
+        int ana = SignUp("Ana", 30);
+        int bo = SignUp("Bo", 50);
+        Cloud.instance.InviteFriend("3003");
+        Assert.True(Engine.RunUntil(() => server.Invites.Count == 1));
+        RegisterFeedScene();
+        Assert.True(OpenFeed(8));
+
+        Assert.Equal(new[] { "friend_suggestion", "invite_all_friends", "pendientesInvite", "ranking", "eventos", "store_item", "advertisement", "info_tip" },
+            feed.mainParent.Cast<Transform>().Select(t => t.name.Replace("(Clone)", "")));
+        Assert.Equal("50", feed.coins.text);
+        Assert.Equal("Ana", Card("friend_suggestion").challenger_name.text);
+        Assert.Equal(new[] { "rankingMe(Clone)", "rankingNormal(Clone)" }, feed.mainParent.Find("ranking(Clone)").Cast<Transform>().Select(t => t.name));
+        Assert.Equal("3003", Card("invite_friend").id_facebook);
+        Assert.Equal(server.Event.name, Card("event").title1.text);
+        Assert.True(Engine.RunUntil(() => Card("info_tip").img_src.sprite != null));
+
+        Facebook.Unity.FB.Profile = new Facebook.Unity.FacebookProfile { Id = "7007" };
+        Facebook.Unity.FB.LogInWithReadPermissions();
+        var tip = Card("info_tip");
+        tip.FeedAction(0);
+        Assert.Equal(tip.idAction[0].link, Application.OpenedUrls.Last());
+        tip.FeedAction(1);
+        tip.FeedAction(2);
+        Assert.Equal(tip.idAction[2].img_src, Facebook.Unity.FB.Shared.Last().ToString());
+
+        Card("advertisement").FeedAction(0);
+        Assert.True(Engine.RunUntil(() => server.Players[1].balance == 60));
+        Assert.Equal("60", feed.coins.text);
+
+        Card("invite_all_friends").FeedAction(0);
+        Card("invite_friend").FeedAction(0);
+        Assert.True(Engine.RunUntil(() => server.Invites.Count == 3));
+        Assert.False(Card("invite_friend").transform.Find("inviteFriend/Invite").GetComponent<Button>().interactable);
+        Assert.Equal("Feed", SceneManager.Loaded.Last());
+
+        Card("friend_suggestion").FeedAction(0);
+        Assert.True(feed.ajusteApuesta.activeSelf);
+        Assert.Equal("30", AjusteaPuesta.instance.inputText.text);
+        AjusteaPuesta.instance.inputText.text = "20";
+        AjusteaPuesta.instance.ButtonChallenge("Amigos");
+        Assert.True(RunUntilScene("GameplayInfinito"));
+        var challenge = server.Challenges.Single();
+        Assert.Equal((bo, ana, 20), (challenge.challenger, challenge.challenged, challenge.bet));
+
+        Cloud.instance.LogIn("Ana@mail.test", "pw");
+        Assert.True(RunUntilScene("Challenge") && gm.userData.mainId == ana);
+        Assert.True(OpenFeed(7));
+        var pending = Card("pending_challenge");
+        Assert.Equal(("Bo", "20"), (pending.challenger_name.text, pending.bet.text));
+        Assert.Equal((60, 20), (Card("friend_suggestion").amount, Card("friend_suggestion").transit_coins));
+
+        pending.FeedAction(0);
+        Assert.Equal(challenge.id, gm.currentChallenge.challenge_id);
+        Assert.Equal(challenge.distractors, gm.itemsDistOrPu);
+        Assert.Equal("Challenge", ScreenManager.instance.ScenarioACargar.Attribute("Nombre").Value);
+        Assert.True(RunUntilScene("GameplayInfinito"));
+
+        Assert.True(OpenFeed(7));
+        Card("pending_challenge").FeedAction(1);
+        Assert.True(Engine.RunUntil(() => challenge.state == "refused" && feed.mainParent.Find("pendientesInvite(Clone)/Viewport/Content").childCount == 0));
+
+        Card("store_item").FeedAction(0);
+        Assert.Equal("Store", ScreenManager.instance.sceneName);
+        Card("event").FeedAction(0);
+        Assert.Equal(Card("event"), gm.currentControl);
+        Assert.True(RunUntilScene("WorldCup"));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void LoggedOutFeedIsTheGeneralOneAndItsActionsGoToLogIn()
+    {
+        RegisterFeedScene();
+        Assert.True(OpenFeed(5));
+        lock (WWW.Sent) Assert.Contains(WWW.Sent, r => r.EndsWith("/api/feeds"));
+
+        Card("info_tip").FeedAction(1);
+        Card("event").FeedAction(0);
+        Assert.True(Engine.RunUntil(() => SceneManager.Loaded.Count(s => s == "LogIn") == 2));
+    }
+
+    [Fact]
+    public void WithoutTheServerTheFeedShowsTheOfflineViewAndKeepsThePlayerInIt()
+    {
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:1");
+        RegisterFeedScene();
+        Assert.True(OpenFeed(2));
+        Assert.Equal(new[] { "noConnectionCard(Clone)", "playArcadeOffline(Clone)" }, feed.mainParent.Cast<Transform>().Select(t => t.name));
+        Assert.True(feed.notInternet);
+
+        ControlScenes.instance.GoToChallenge();
+        Assert.Equal("Connection error", MNPopup.Shown.Last().title);
+        feed.mainParent.parent.parent.GetComponent<ScrollRect>().verticalNormalizedPosition = -0.1f;
+        Engine.Run(0.2f);
+        Assert.Equal("Feed", SceneManager.Loaded.Last());
+        Assert.Empty(Engine.Exceptions);
+    }
+}
