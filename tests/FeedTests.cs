@@ -8,12 +8,12 @@ using Xunit;
 
 public class FeedTests : ListTests
 {
-    static FeedBH feed;
+    internal static FeedBH feed;
     static readonly string[] cardTypes = { "event", "store_item", "info_tip", "advertisement", "friend_suggestion", "recent_challenge", "pending_challenge",
         "wait_challenge_answer", "rejected_challenge", "won_challenge", "draw", "rematch", "invite_all_friends", "invite_friend", "secret_challenge" };
 
     /// <summary>What the feed scene holds: the list, a prefab for each card type, the event carousel, the bet panel.</summary>
-    static void RegisterFeedScene() => SceneManager.Register("Feed", () =>
+    internal static void RegisterFeedScene() => SceneManager.Register("Feed", () =>
     {
         feed = new GameObject("Feed").AddComponent<FeedBH>();
         feed.mainParent = TestScene.Content(TestScene.ScrollView(feed.transform, "list"));
@@ -36,19 +36,14 @@ public class FeedTests : ListTests
         feed.rankingMe = TestScene.Prefab<ControlButtons>("rankingMe");
         feed.noConnectionCard = Engine.Prefab(new GameObject("noConnectionCard"));
         feed.playArcadeOffline = Engine.Prefab(new GameObject("playArcadeOffline"));
-        feed.containerFriends = TestScene.Child(feed.transform, "containerFriends");
-        TestScene.Fill(feed.containerFriends.AddComponent<AjusteMundial>());
-        TestScene.Child(feed.containerFriends.transform, "TextMeshPro - InputField").AddComponent<TMP_InputField>();
-        TestScene.Child(feed.containerFriends.transform, "Slider").AddComponent<Slider>();
-        feed.ajusteApuesta = TestScene.Child(feed.transform, "ajusteApuesta");
-        TestScene.Fill(feed.ajusteApuesta.AddComponent<AjusteaPuesta>());
-        feed.ajusteApuesta.SetActive(false);
+        feed.containerFriends = TestScene.BetContainer(feed.transform, "containerFriends");
+        feed.ajusteApuesta = TestScene.BetPanel(feed.transform);
         TestScene.Fill(feed);
     });
 
-    static ControlButtons Card(string type) => feed.mainParent.GetComponentsInChildren<ControlButtons>().First(c => c.name == type + "(Clone)");
+    internal static ControlButtons Card(string type) => feed.mainParent.GetComponentsInChildren<ControlButtons>().First(c => c.name == type + "(Clone)");
 
-    bool OpenFeed(int cards)
+    internal static bool OpenFeed(int cards)
     {
         ControlScenes.instance.GoToFeed();
         return RunUntilScene("Feed") && Engine.RunUntil(() => feed.mainParent.childCount == cards);

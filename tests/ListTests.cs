@@ -4,6 +4,25 @@ using Xunit;
 
 public class RankingTests : ListTests
 {
+    /// <summary>What the ranking scene holds: the three lists, their row prefabs and the bet panel.</summary>
+    internal static RankingBH Build()
+    {
+        RankingBH ranking = null;
+        Engine.Build(() =>
+        {
+            ranking = new GameObject("Ranking").AddComponent<RankingBH>();
+            foreach (var sv in new[] { "svWorld", "svFriends", "svArcade" })
+                typeof(RankingBH).GetField(sv).SetValue(ranking, TestScene.ScrollView(ranking.transform, sv));
+            ranking.puesto = ranking.puestoArcade = TestScene.Prefab<ControlButtons>("puesto");
+            ranking.marker = ranking.markerArcade = TestScene.Prefab<ControlButtons>("marker");
+            ranking.containerWorld = TestScene.BetContainer(ranking.transform, "containerWorld");
+            ranking.containerFriends = TestScene.BetContainer(ranking.transform, "containerFriends");
+            ranking.ajusteApuesta = TestScene.BetPanel(ranking.transform);
+            TestScene.Fill(ranking);
+        });
+        return ranking;
+    }
+
     [Fact]
     public void RankingsListWorldFriendsAndArcadeFromTheServer()
     {
@@ -13,16 +32,7 @@ public class RankingTests : ListTests
         Cloud.instance.NoticeCampaign(bo, 125);
         Assert.True(Engine.RunUntil(() => server.Campaigns.Count == 2));
 
-        RankingBH ranking = null;
-        Engine.Build(() =>
-        {
-            ranking = new GameObject("Ranking").AddComponent<RankingBH>();
-            foreach (var sv in new[] { "svWorld", "svFriends", "svArcade" })
-                typeof(RankingBH).GetField(sv).SetValue(ranking, TestScene.ScrollView(ranking.transform, sv));
-            ranking.puesto = ranking.puestoArcade = TestScene.Prefab<ControlButtons>("puesto");
-            ranking.marker = ranking.markerArcade = TestScene.Prefab<ControlButtons>("marker");
-            TestScene.Fill(ranking);
-        });
+        var ranking = Build();
         Assert.True(Engine.RunUntil(() => TestScene.Content(ranking.svArcade).childCount == 2 && TestScene.Content(ranking.svWorld).childCount == 2 && TestScene.Content(ranking.svFriends).childCount == 1));
 
         var world = TestScene.Content(ranking.svWorld).Cast<Transform>().Select(t => t.GetComponent<ControlButtons>()).ToList();
@@ -67,15 +77,9 @@ public abstract class ListTests : ServerTest
 
 public class ChallengeListTests : ListTests
 {
-    [Fact]
-    public void ChallengeListsShowWorldFriendsAndOnlinePlayersAndInvitesGoOut()
+    /// <summary>What the challenge scene holds: the three lists, their row prefabs and the bet panel.</summary>
+    internal static ChallengeBH Build()
     {
-        int ana = SignUp("Ana", 30);
-        Cloud.instance.OnApplicationPause(true);
-        int bo = SignUp("Bo", 50);
-        Assert.True(Engine.RunUntil(() => server.Players[0].status == (int)STATUS.OFFLINE && server.Players[1].status == (int)STATUS.ONLINE));
-        SignUp("Cy", 20);
-
         ChallengeBH challenge = null;
         Engine.Build(() =>
         {
@@ -86,8 +90,24 @@ public class ChallengeListTests : ListTests
             challenge.inviteAllObject = TestScene.Prefab<ControlButtons>("inviteAll");
             challenge.nonInvited = TestScene.Prefab<ControlButtons>("nonInvited");
             challenge.invited = TestScene.Prefab<ControlButtons>("invited");
+            foreach (var c in new[] { "containerWorld", "containerFriends", "containerOnline" })
+                typeof(ChallengeBH).GetField(c).SetValue(challenge, TestScene.BetContainer(challenge.transform, c));
+            challenge.ajusteApuesta = TestScene.BetPanel(challenge.transform);
             TestScene.Fill(challenge);
         });
+        return challenge;
+    }
+
+    [Fact]
+    public void ChallengeListsShowWorldFriendsAndOnlinePlayersAndInvitesGoOut()
+    {
+        int ana = SignUp("Ana", 30);
+        Cloud.instance.OnApplicationPause(true);
+        int bo = SignUp("Bo", 50);
+        Assert.True(Engine.RunUntil(() => server.Players[0].status == (int)STATUS.OFFLINE && server.Players[1].status == (int)STATUS.ONLINE));
+        SignUp("Cy", 20);
+
+        var challenge = Build();
         Assert.True(Engine.RunUntil(() => TestScene.Content(challenge.svWorld).childCount == 2 && TestScene.Content(challenge.svOnline).childCount == 1));
 
         var world = TestScene.Content(challenge.svWorld).Cast<Transform>().Select(t => t.GetComponent<ControlButtons>()).ToList();

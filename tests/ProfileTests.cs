@@ -22,17 +22,9 @@ public class ProfileTests : ListTests
         profile.copa = TestScene.Prefab<Image>("copa");
         profile.generico = TestScene.Prefab<Animator>("generico");
         profile.defaultTexture = new Texture2D(2, 2);
-        foreach (var name in new[] { "containerWorld", "containerFriends" })
-        {
-            var container = TestScene.Child(profile.transform, name);
-            TestScene.Fill(container.AddComponent<AjusteMundial>());
-            TestScene.Child(container.transform, "TextMeshPro - InputField").AddComponent<TMPro.TMP_InputField>();
-            TestScene.Child(container.transform, "Slider").AddComponent<Slider>();
-            typeof(ProfileBH).GetField(name).SetValue(profile, container);
-        }
-        profile.ajusteApuesta = TestScene.Child(profile.transform, "ajusteApuesta");
-        TestScene.Fill(profile.ajusteApuesta.AddComponent<AjusteaPuesta>());
-        profile.ajusteApuesta.SetActive(false);
+        profile.containerWorld = TestScene.BetContainer(profile.transform, "containerWorld");
+        profile.containerFriends = TestScene.BetContainer(profile.transform, "containerFriends");
+        profile.ajusteApuesta = TestScene.BetPanel(profile.transform);
         TestScene.Fill(profile);
     });
 

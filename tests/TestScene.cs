@@ -21,6 +21,16 @@ static class TestScene
             else if (f.FieldType == typeof(Transform)) f.SetValue(c, Child(c.transform, f.Name).transform);
             else if (typeof(Component).IsAssignableFrom(f.FieldType)) f.SetValue(c, Child(c.transform, f.Name).AddComponent(f.FieldType));
             else if (f.FieldType.IsDefined(typeof(SerializableAttribute), false) && f.FieldType.GetConstructor(Type.EmptyTypes) != null) f.SetValue(c, Serialized(f.FieldType));
+            else if (f.FieldType.IsArray && (f.FieldType.GetElementType() == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType.GetElementType())))
+            {
+                var items = Array.CreateInstance(f.FieldType.GetElementType(), 6);
+                for (int i = 0; i < 6; i++)
+                {
+                    var g = Child(c.transform, (i + 1).ToString());
+                    items.SetValue(f.FieldType.GetElementType() == typeof(GameObject) ? g : g.AddComponent(f.FieldType.GetElementType()), i);
+                }
+                f.SetValue(c, items);
+            }
             else if (f.FieldType == typeof(Sprite[])) f.SetValue(c, Enumerable.Range(1, 6).Select(i => Sprite.Create(new Texture2D(1, 1) { name = "sprite" + i }, new Rect(0, 0, 1, 1), Vector2.zero)).ToArray());
         }
         return c;
@@ -49,6 +59,25 @@ static class TestScene
         sv.AddComponent<ScrollRect>();
         Child(Child(sv.transform, "Viewport").transform, "Content");
         return sv;
+    }
+
+    /// <summary>A bet container: its AjusteMundial with the field and slider that the bet panel binds to.</summary>
+    public static GameObject BetContainer(Transform parent, string name)
+    {
+        var container = Child(parent, name);
+        Fill(container.AddComponent<AjusteMundial>());
+        Child(container.transform, "TextMeshPro - InputField").AddComponent<TMPro.TMP_InputField>();
+        Child(container.transform, "Slider").AddComponent<Slider>();
+        return container;
+    }
+
+    /// <summary>The bet panel, closed until a challenge button opens it.</summary>
+    public static GameObject BetPanel(Transform parent)
+    {
+        var panel = Child(parent, "ajusteApuesta");
+        Fill(panel.AddComponent<AjusteaPuesta>());
+        panel.SetActive(false);
+        return panel;
     }
 
     public static Transform Content(GameObject scrollView) => scrollView.transform.Find("Viewport/Content");

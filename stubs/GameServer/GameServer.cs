@@ -128,7 +128,8 @@ public class GameServer : IDisposable
     {
         var s = path.Trim('/').Split('/');
         int Id(int i) => s.Length > i && int.TryParse(s[i], out var v) ? v : 0;
-        if (method == "GET" && s[0] == "images") return Images.TryGetValue(s[1], out var img) ? (200, img) : NotFound;
+        // Art that was not uploaded (event backgrounds, team logos, thumbnails) is the blank placeholder.
+        if (method == "GET" && s[0] == "images") return (200, Images.TryGetValue(s[1], out var img) ? img : Images["default.png"]);
         if (method == "GET" && s[0] == "bundles") return (200, Encoding.UTF8.GetBytes("bundle " + s[1]));
         if (s[0] != "api" || s.Length < 2) return NotFound;
         var key = method + " " + s[1] + (s.Length > 3 && s[1] == "player" ? "/" + string.Join("/", s.Skip(3)) : s.Length > 3 && s[1] == "players-list" ? "/" + s[3] : s.Length > 2 && !char.IsDigit(s[2][0]) ? "/" + s[2] : "");
