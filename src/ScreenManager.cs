@@ -38,6 +38,9 @@ public class ScreenManager : Singleton<ScreenManager>
     public IEnumerator LoadSceneAsync(string sceneName)
     {
         isLoading = true;
+        // The minimum wait below runs on scaled time, so a load started from a frozen end screen
+        // (tutorial bet, rematch) would never finish without time running again.
+        Time.timeScale = 1f;
         m_blackScreenCover.gameObject.SetActive(true);
         yield return StartCoroutine(m_blackScreenCover.FadeIn());
         yield return SceneManager.LoadSceneAsync("Loading");

@@ -21,6 +21,7 @@ public abstract class GameTest : IDisposable
         Engine.Reset();
         GameManager.instance = null;
         Firebase.Messaging.FirebaseMessaging.Reset();
+        MNPopup.Shown.Clear();
         lock (WWW.Sent) WWW.Sent.Clear();
         Facebook.Unity.FB.LogOut();
         Facebook.Unity.FB.Profile = null;

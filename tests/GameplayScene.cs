@@ -13,18 +13,81 @@ static class GameplayScene
 {
     public static GamePlayBH game;
     public static GameObject floor;
-    static readonly counterHerlper counter = new counterHerlper();
 
     static Texture Art(string name) => new Texture2D(1, 1) { name = name };
 
-    public static void Register() => SceneManager.Register("GameplayInfinito", () =>
+    public static TutorialManager tutorial;
+    public static Collider2D head;
+    public static TrexTriggerDown boss;
+
+    /// <summary>An object with a particle system in its child, as the hit and coin effects are.</summary>
+    static GameObject Effect(string name)
+    {
+        var g = new GameObject(name);
+        TestScene.Child(g.transform, "particles").AddComponent<ParticleSystem>();
+        return g;
+    }
+
+    static GameObject Wall(string name, string tag, float x)
+    {
+        var g = new GameObject(name) { tag = tag };
+        g.transform.position = new Vector3(x, 0, 0);
+        return g;
+    }
+
+    /// <summary>An enemy as a world lists it: the spawner with its two spawn points, and the enemy beside it.</summary>
+    static GameObject Enemy(int i)
+    {
+        var root = Engine.Prefab(new GameObject("enemy" + i) { tag = "EnemieObject" });
+        var spawn = TestScene.Child(root.transform, "spawn");
+        TestScene.Child(spawn.transform, "left").transform.position = new Vector3(-4, 0, 0);
+        TestScene.Child(spawn.transform, "right").transform.position = new Vector3(4, 0, 0);
+        var body = TestScene.Child(root.transform, "body");
+        body.AddComponent<Rigidbody2D>();
+        var enemy = body.AddComponent<EnemyBH>();
+        enemy.myAnimator = body.AddComponent<Animator>();
+        var controller = spawn.AddComponent<EnemyController>();
+        controller.enemy = body;
+        controller.enemyBH = enemy;
+        enemy.spawn = controller;
+        return root;
+    }
+
+    /// <summary>The boss's lower hit zone and the boss controller that holds its sounds.</summary>
+    static void Boss()
+    {
+        Wall("wallLeft", "Untagged", -3);
+        Wall("wallRight", "Untagged", 3);
+        new GameObject("UI") { tag = "UI" };
+        var controller = new GameObject("SpawnBoss").AddComponent<BossController>();
+        controller.idAudioBoss = Enumerable.Range(0, 7).Select(i => "boss" + i).ToArray();
+        boss = new GameObject("triggerDown", typeof(CircleCollider2D)).AddComponent<TrexTriggerDown>();
+        boss.particlesGolpe = Effect("golpe").transform.GetChild(0).gameObject;
+        TestScene.Fill(boss);
+    }
+
+    public static void Register(bool withBoss = false) => SceneManager.Register("GameplayInfinito", () =>
     {
         new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
-        TestScene.Fill(new GameObject("Tutorial").AddComponent<TutorialManager>());
+        tutorial = new GameObject("Tutorial").AddComponent<TutorialManager>();
+        tutorial.indicators = Enumerable.Range(0, 6).Select(i => new GameObject("indicator" + i, typeof(UnityEngine.UI.Image))).ToArray();
+        tutorial.tutoItems = Enumerable.Range(0, 6).Select(i => new GameObject("item" + i)).ToArray();
+        tutorial.tutoTexts = Enumerable.Range(0, 6).Select(i => new GameObject("text" + i, typeof(UnityEngine.UI.Text))).ToArray();
+        tutorial.fondoTexto = new GameObject("fondoTexto", typeof(UnityEngine.UI.Image));
         var player = new GameObject("Player") { tag = "MainPlayer" };
         player.AddComponent<Rigidbody2D>();
         TestScene.Child(player.transform, "shadow");
         TestScene.Fill(player.AddComponent<PlayerMove>());
+        var dust = Effect("Dust_Enemy");
+        foreach (var name in new[] { "core", "weak" })
+        {
+            var part = TestScene.Child(player.transform, name);
+            part.AddComponent<CircleCollider2D>();
+            part.AddComponent<ExpandColliders>().goHitBounce = dust;
+        }
+        head = TestScene.Child(player.transform, "head").AddComponent<CircleCollider2D>();
+        head.tag = "HeadPlayer";
+        Effect("Coin_Bling");
         new GameObject("arrowBall", typeof(SpriteRenderer)).AddComponent<ArrowFollow>();
         var ball = Engine.Prefab(new GameObject("Ball", typeof(Rigidbody2D), typeof(SpriteRenderer), typeof(CircleCollider2D)) { tag = "Ball" });
         TestScene.Child(ball.transform, "trail").AddComponent<ParticleSystem>();
@@ -34,21 +97,35 @@ static class GameplayScene
         game = new GameObject("GamePlay").AddComponent<GamePlayBH>();
         game.fondos = new[] { "Challenge", "Tutorial", "Prehistoria_Dia" }.Select(n => new Fondos { nombre = n, sprite = Art(n) }).ToList();
         game.objetos = new List<Objetos> { new Objetos { nombre = "Ball", objeto = ball } };
-        game.mundos = new List<Mundos> { new Mundos { fondos = new[] { Art("Prehistoria_Dia") }, ball = ball, steticObjects = new GameObject[0], enemies = new GameObject[0], distractors = new GameObject[0] } };
+        game.mundos = new List<Mundos> { new Mundos { fondos = new[] { Art("Prehistoria_Dia") }, ball = ball, steticObjects = new GameObject[0], enemies = Enumerable.Range(0, 3).Select(Enemy).ToArray(), distractors = new GameObject[0] } };
         game.playerGO = player;
         game.counterStartGameGO = new GameObject("counter", typeof(Animator));
-        game.coin = Engine.Prefab(new GameObject("coin"));
+        game.counterStartGameGO.GetComponent<Animator>().AddBehaviour(new counterHerlper());
+        game.coin = Engine.Prefab(new GameObject("coin", typeof(CircleCollider2D)));
+        game.coin.AddComponent<CoinBH>();
+        game.leftWall = Wall("leftWall", "LeftWall", -3).transform;
+        game.rightWall = Wall("rightWall", "RightWall", 3).transform;
         game.cvApuesta = TestScene.BetPanel(game.transform);
         game.containerOnline = TestScene.BetContainer(game.transform, "containerOnline");
         TestScene.Fill(game);
         game.levelSettings.frequencyUpdateSettings = 20;
+        game.levelSettings.tiredBossTime = 5;
+        if (withBoss) Boss();
     });
+
+    /// <summary>The player's head touches the first coin in play.</summary>
+    public static void CatchCoin()
+    {
+        Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<CoinBH>() != null));
+        Object.FindObjectOfType<CoinBH>().SendMessage("OnCollisionEnter2D", new Collision2D(head));
+    }
 
     /// <summary>Waits for the countdown, then plays it to its end as the counter's animator would.</summary>
     public static void CountDown()
     {
         Assert.True(Engine.RunUntil(() => Time.timeScale == 0 && (GameManager.Instance.gameState == GameState.Play || GameManager.Instance.gameState == GameState.Tutorial)));
         var animator = game.counterStartGameGO.GetComponent<Animator>();
+        var counter = animator.GetBehaviour<counterHerlper>();
         counter.OnStateEnter(animator, default, 0);
         counter.OnStateExit(animator, default, 0);
     }
