@@ -59,12 +59,38 @@ static class GameplayScene
         Wall("wallLeft", "Untagged", -3);
         Wall("wallRight", "Untagged", 3);
         new GameObject("UI") { tag = "UI" };
+        new GameObject("mouth") { tag = "BossSpawner" };
         var controller = new GameObject("SpawnBoss").AddComponent<BossController>();
         controller.idAudioBoss = Enumerable.Range(0, 7).Select(i => "boss" + i).ToArray();
+        TestScene.Fill(controller);
         boss = new GameObject("triggerDown", typeof(CircleCollider2D)).AddComponent<TrexTriggerDown>();
         boss.particlesGolpe = Effect("golpe").transform.GetChild(0).gameObject;
         TestScene.Fill(boss);
     }
+
+    /// <summary>A power-up or distractor prefab named by its id, with the timer bar it empties.</summary>
+    static GameObject Item<T>(int id, string tag, System.Action<T> set) where T : Component
+    {
+        var g = Engine.Prefab(new GameObject(id.ToString()) { tag = tag });
+        var time = TestScene.Child(g.transform, "time");
+        time.AddComponent<UnityEngine.UI.Image>();
+        time.AddComponent<timeItem>();
+        var item = g.AddComponent<T>();
+        typeof(T).GetField("time")?.SetValue(item, time);
+        set(item);
+        return g;
+    }
+
+    public static GameObject[] Items() => new[]
+    {
+        Item<InvertedControls>(1, "Untagged", i => i.timeWait = 4),
+        Item<SlowPlayer>(2, "PlayerSlow", i => { i.waitingTime = 4; i.velocity = 0.5f; }),
+        Item<Invisible>(3, "Invisible", i => i.waitingTime = 4),
+        Item<Tomatoes>(4, "Untagged", i => i.timeWait = 4),
+        Item<Inmunidad>(11, "Inmunidad", i => i.timeLife = 4),
+        Item<VelocityBall>(12, "Untagged", i => { i.timeLife = 4; i.linearDrag = 2; i.gravity = 0.3f; }),
+        Item<VidaExtra>(14, "Untagged", i => i.timeLife = 4),
+    };
 
     public static void Register(bool withBoss = false) => SceneManager.Register("GameplayInfinito", () =>
     {
@@ -85,6 +111,8 @@ static class GameplayScene
             part.AddComponent<CircleCollider2D>();
             part.AddComponent<ExpandColliders>().goHitBounce = dust;
         }
+        TestScene.Child(player.transform, "bodyMesh").tag = "bodyMesh";
+        TestScene.Child(player.transform, "headMesh").tag = "headMesh";
         head = TestScene.Child(player.transform, "head").AddComponent<CircleCollider2D>();
         head.tag = "HeadPlayer";
         Effect("Coin_Bling");
@@ -105,11 +133,13 @@ static class GameplayScene
         game.coin.AddComponent<CoinBH>();
         game.leftWall = Wall("leftWall", "LeftWall", -3).transform;
         game.rightWall = Wall("rightWall", "RightWall", 3).transform;
+        game.ItemBH = new GameObject("ItemBH");
+        game.ItemBH.AddComponent<ItemsBH>().items = Items();
         game.cvApuesta = TestScene.BetPanel(game.transform);
         game.containerOnline = TestScene.BetContainer(game.transform, "containerOnline");
         TestScene.Fill(game);
-        game.levelSettings.frequencyUpdateSettings = 20;
-        game.levelSettings.tiredBossTime = 5;
+        game.levelSettings = new GameSettings.Level { speedItemUp = 0.5f, speedItemDown = 0.5f, ballHeadForce = 15.3f, frequencyCoins = 15, linearDragBall = 0.4f, usrGravityScale = 0.6f,
+            usrSpeed = 1.5f, frequencyUpdateSettings = 20, frequencyFirstUpdateEnemies = 10, frequencyUpdateEnemies = 30, tiredBossTime = 5, durationDirty = 2, nMassiveAttack = 5 };
         if (withBoss) Boss();
     });
 

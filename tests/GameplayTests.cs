@@ -157,4 +157,121 @@ public class GameplayTests : ListTests
         Assert.True(Engine.RunUntil(() => UnityEngine.SceneManagement.SceneManager.Loaded.Count(s => s == "GameplayInfinito") == 2) && RunUntilScene("GameplayInfinito") && gm.isChallenge);
         Assert.Equal("Challenge", game.fondo.material.mainTexture.name);
     }
+
+    /// <summary>Puts one touch on the screen for a frame.</summary>
+    static void Touch(TouchPhase phase, float x)
+    {
+        Input.touches = new[] { new Touch { phase = phase, position = new Vector2(x, 500) } };
+        Engine.Frame();
+        Input.touches = new Touch[0];
+    }
+
+    [Fact]
+    public void PowerUpsDistractorsEnemiesAndMovesDoWhatTheirCodeSays()
+    {
+        GameplayScene.Register();
+        gm.GoToChallenge("Challenge", new System.Collections.Generic.List<int>(), new System.Collections.Generic.List<int> { 14 }, 0);
+        Assert.True(RunUntilScene("GameplayInfinito"));
+        GameplayScene.CountDown();
+        Assert.True(Engine.RunUntil(() => game.lives == 4));
+        Assert.Equal("14(Clone)", game.currentPUD.name);
+
+        var player = game.playerGO.transform;
+        Touch(TouchPhase.Began, 540);
+        Touch(TouchPhase.Moved, 600);
+        float right = player.position.x;
+        Assert.True(right > 0);
+        var items = GameplayScene.Items().ToDictionary(i => int.Parse(i.name));
+        Object.Instantiate(items[1]);
+        Engine.Frame();
+        Assert.Equal(-1, PlayerMove.direction);
+        Touch(TouchPhase.Began, 540);
+        Touch(TouchPhase.Moved, 600);
+        Assert.True(player.position.x < right);
+        float speed = PlayerMove.scaleScreenWorld;
+        Object.Instantiate(items[2]);
+        Object.Instantiate(items[3]);
+        Object.Instantiate(items[12]);
+        var shield = Object.Instantiate(items[11]);
+        Engine.Run(1);
+        Assert.Equal(speed * 0.5f, PlayerMove.scaleScreenWorld);
+        Assert.False(player.Find("bodyMesh").gameObject.activeSelf || player.Find("headMesh").gameObject.activeSelf);
+        Assert.Equal((2f, 0.3f), (game.ballGO.GetComponent<Rigidbody2D>().drag, game.ballGO.GetComponent<Rigidbody2D>().gravityScale));
+        Assert.InRange(shield.transform.Find("time").GetComponent<UnityEngine.UI.Image>().fillAmount, 0.6f, 0.9f);
+        GameplayScene.BallOnFloor();
+        Assert.Equal((GameState.Play, 4), (gm.gameState, game.lives));
+
+        Engine.Run(4);
+        Assert.Equal((1, speed), (PlayerMove.direction, PlayerMove.scaleScreenWorld));
+        Assert.True(player.Find("bodyMesh").gameObject.activeSelf && player.Find("headMesh").gameObject.activeSelf);
+        Assert.Equal(game.levelSettings.usrGravityScale, game.ballGO.GetComponent<Rigidbody2D>().gravityScale);
+        Assert.False(shield);
+        GameplayScene.BallOnFloor();
+        Assert.Equal(3, game.lives);
+        GameplayScene.CountDown();
+
+        var enemy = Object.Instantiate(game.mundos[0].enemies[0]);
+        var body = enemy.GetComponentInChildren<EnemyBH>();
+        var controller = enemy.GetComponentInChildren<EnemyController>();
+        Engine.Frame();
+        Assert.True(body.speed > 0);
+        Assert.Equal(4, System.Math.Abs(body.transform.position.x));
+        var ball = game.ballGO.GetComponent<CircleCollider2D>();
+        game.isHardShot = false;
+        body.SendMessage("OnCollisionEnter2D", new Collision2D(ball));
+        Assert.Equal(4f, game.ballGO.GetComponent<Rigidbody2D>().velocity.y);
+        controller.destroyEnemie = true;
+        game.isHardShot = true;
+        body.SendMessage("OnCollisionEnter2D", new Collision2D(ball));
+        Engine.Frame();
+        Assert.False(enemy);
+
+        var killer = new GameObject("killer", typeof(BoxCollider2D)) { tag = "Killer" };
+        game.playerGO.SendMessage("OnCollisionEnter2D", new Collision2D(killer.GetComponent<BoxCollider2D>()));
+        Assert.Equal(2, game.lives);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void AnInfiniteBossEntersIsBeatenAndTheVortexLeadsToTheNextWorld()
+    {
+        GameplayScene.Register(withBoss: true);
+        ControlScenes.instance.GoToInfinito();
+        Assert.True(RunUntilScene("GameplayInfinito"));
+        GameplayScene.CountDown();
+
+        var rex = new GameObject("Rex", typeof(Animator)) { tag = "Boss" };
+        rex.AddComponent<Rex3d>().timeRugido = 0.5f;
+        BossController.instance.boss = rex;
+        Assert.True(GamePlayBH.bossToInstantiate);
+        var entrance = rex.GetComponent<Animator>();
+        Assert.True(Engine.RunUntil(() => entrance.GetBool("enter")));
+        entrance.AddBehaviour(new enterBoss(), "enter");
+        entrance.EnterState("enter");
+        entrance.UpdateState(0.6f);
+        entrance.EnterState("idle");
+        Assert.True(GamePlayBH.bossIntro);
+        Assert.Equal(1f, BossController.currentBossHealth);
+
+        var boss = GameplayScene.boss;
+        boss.trexAnim.AddBehaviour(new MuereBossTransition(), "dead");
+        boss.trexAnim.EnterState("idle");
+        game.ballGO.GetComponent<Rigidbody2D>().velocity = Vector2.up;
+        for (int hit = 0; hit < 3; hit++)
+        {
+            Assert.True(Engine.RunUntil(() => boss.col2D.enabled));
+            boss.SendMessage("OnTriggerEnter2D", game.ballGO.GetComponent<CircleCollider2D>());
+        }
+        Assert.True(GamePlayBH.bossIsDead);
+        Assert.Equal(GameState.Play, gm.gameState);
+
+        boss.trexAnim.EnterState("dead");
+        boss.trexAnim.UpdateState(0.8f);
+        Assert.True(game.inTransition && game.vortex.gameObject.activeSelf);
+        Engine.Run(2.5f);
+        Assert.Equal((0, 1, 2), (game.nWorldInfinito, game.repeticion, game.multiplicadorCoinsInfinite));
+        Engine.Run(2);
+        Assert.False(game.inTransition || game.vortex.gameObject.activeSelf);
+        Assert.True(game.ballGO.activeSelf && game.cvPlay.activeSelf);
+    }
 }

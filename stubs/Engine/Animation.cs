@@ -27,14 +27,14 @@ namespace UnityEngine
     public class Animator : Behaviour, ICloneHook
     {
         Dictionary<string, object> parameters = new Dictionary<string, object>();
-        List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>();
+        List<(StateMachineBehaviour behaviour, string state)> behaviours = new List<(StateMachineBehaviour, string)>();
         AnimatorStateInfo state = new AnimatorStateInfo { stateName = "New State" };
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
         void ICloneHook.AfterClone()
         {
             parameters = new Dictionary<string, object>(parameters);
-            behaviours = behaviours.Select(b => (StateMachineBehaviour)b.ShallowCopy()).ToList();
+            behaviours = behaviours.Select(b => ((StateMachineBehaviour)b.behaviour.ShallowCopy(), b.state)).ToList();
         }
 
         public void SetTrigger(string name) => parameters[name] = true;
@@ -48,21 +48,23 @@ namespace UnityEngine
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => state;
         public void Play(string stateName) => EnterState(stateName);
 
-        public void AddBehaviour(StateMachineBehaviour behaviour) => behaviours.Add(behaviour);
-        public T GetBehaviour<T>() where T : StateMachineBehaviour => behaviours.OfType<T>().FirstOrDefault();
+        /// <summary>Attaches a behaviour to a state, or with no state to every state, as the controller asset would.</summary>
+        public void AddBehaviour(StateMachineBehaviour behaviour, string state = null) => behaviours.Add((behaviour, state));
+        public T GetBehaviour<T>() where T : StateMachineBehaviour => behaviours.Select(b => b.behaviour).OfType<T>().FirstOrDefault();
+        IEnumerable<StateMachineBehaviour> In(string stateName) => behaviours.Where(b => b.state == null || b.state == stateName).Select(b => b.behaviour).ToList();
 
         /// <summary>Leaves the current state (OnStateExit) and enters the named one (OnStateEnter).</summary>
         public void EnterState(string stateName)
         {
-            foreach (var b in behaviours.ToList()) b.OnStateExit(this, state, 0);
+            foreach (var b in In(state.stateName)) b.OnStateExit(this, state, 0);
             state = new AnimatorStateInfo { stateName = stateName };
-            foreach (var b in behaviours.ToList()) b.OnStateEnter(this, state, 0);
+            foreach (var b in In(stateName)) b.OnStateEnter(this, state, 0);
         }
         /// <summary>Advances the current state to the given normalized time (OnStateUpdate).</summary>
         public void UpdateState(float normalizedTime)
         {
             state.normalizedTime = normalizedTime;
-            foreach (var b in behaviours.ToList()) b.OnStateUpdate(this, state, 0);
+            foreach (var b in In(state.stateName)) b.OnStateUpdate(this, state, 0);
         }
     }
 }
