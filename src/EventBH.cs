@@ -179,7 +179,7 @@ public class EventBH:Singleton<EventBH>{
 
 	public void PersonajeObtenido(){
 		foreach (ControlButtons container in parentTeamChallenge.GetComponentsInChildren<ControlButtons>()) {
-			if (container.teamName == gm.currentControl.teamName) {
+			if (container.teamName.text == gm.currentControl.teamName.text) {
 				container.transform.Find ("Join").gameObject.SetActive (false);
 				break;
 			}
@@ -200,6 +200,10 @@ public class EventBH:Singleton<EventBH>{
 		PersistentUserData.SaveUserData (GameManager.instance.userData);
 
 		StartCoroutine (InstantiateObject (viewCharacter));
+	}
+
+	void OnPreloaderTimeOut(){
+		MNP.HidePreloader ();
 	}
 
 	IEnumerator InstantiateObject(ViewCharacter vc){

@@ -127,6 +127,9 @@ static class GameplayScene
         game.objetos = new List<Objetos> { new Objetos { nombre = "Ball", objeto = ball } };
         game.mundos = new List<Mundos> { new Mundos { fondos = new[] { Art("Prehistoria_Dia") }, ball = ball, steticObjects = new GameObject[0], enemies = Enumerable.Range(0, 3).Select(Enemy).ToArray(), distractors = new GameObject[0] } };
         game.playerGO = player;
+        game.body = TestScene.Child(player.transform, "body");
+        game.body.AddComponent<Animator>();
+        TestScene.Child(game.body.transform, "mesh").AddComponent<MeshRenderer>();
         game.counterStartGameGO = new GameObject("counter", typeof(Animator));
         game.counterStartGameGO.GetComponent<Animator>().AddBehaviour(new counterHerlper());
         game.coin = Engine.Prefab(new GameObject("coin", typeof(CircleCollider2D)));
