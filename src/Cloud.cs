@@ -1339,8 +1339,9 @@ public class Cloud : Singleton<Cloud>
     }
 
     /// <summary>
-    /// Shows the next queued message. The banner is created only when none is on screen, so all
-    /// messages share one banner. The flag is static, but goPush belongs to the instance.
+    /// Shows the next queued message when no banner is on screen; while one is, the message waits
+    /// in the queue for FinishShowPush, so all messages share one banner. The flag is static, but
+    /// goPush belongs to the instance.
     /// </summary>
     public void ActivateMessagePush()
     {
@@ -1352,9 +1353,8 @@ public class Cloud : Singleton<Cloud>
                 // The parent passed here is this object's own Transform, because
                 // GetComponentInParent also searches the object itself.
                 goPush = Instantiate(pushPrefab, GetComponentInParent<Transform>().GetComponentInParent<Transform>());
+                goPush.GetComponent<ActivateNotification>().SetText(queueMsj.Dequeue());
             }
-
-            goPush.GetComponent<ActivateNotification>().SetText(queueMsj.Dequeue());
         }
     }
 

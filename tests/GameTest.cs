@@ -22,6 +22,7 @@ public abstract class GameTest : IDisposable
         GameManager.instance = null;
         Firebase.Messaging.FirebaseMessaging.Reset();
         MNPopup.Shown.Clear();
+        typeof(ActivateNotification).GetField("handlerFinished", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
         lock (WWW.Sent) WWW.Sent.Clear();
         Facebook.Unity.FB.LogOut();
         Facebook.Unity.FB.Profile = null;

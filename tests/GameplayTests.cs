@@ -193,15 +193,17 @@ public class GameplayTests : ListTests
         Object.Instantiate(items[3]);
         Object.Instantiate(items[12]);
         var shield = Object.Instantiate(items[11]);
-        Engine.Run(1);
+        Engine.Frame();
+        Engine.Frame();
         Assert.Equal(speed * 0.5f, PlayerMove.scaleScreenWorld);
         Assert.False(player.Find("bodyMesh").gameObject.activeSelf || player.Find("headMesh").gameObject.activeSelf);
         Assert.Equal((2f, 0.3f), (game.ballGO.GetComponent<Rigidbody2D>().drag, game.ballGO.GetComponent<Rigidbody2D>().gravityScale));
+        Engine.Run(1);
         Assert.InRange(shield.transform.Find("time").GetComponent<UnityEngine.UI.Image>().fillAmount, 0.6f, 0.9f);
         GameplayScene.BallOnFloor();
         Assert.Equal((GameState.Play, 4), (gm.gameState, game.lives));
 
-        Engine.Run(4);
+        Engine.Run(3.5f);
         Assert.Equal((1, speed), (PlayerMove.direction, PlayerMove.scaleScreenWorld));
         Assert.True(player.Find("bodyMesh").gameObject.activeSelf && player.Find("headMesh").gameObject.activeSelf);
         Assert.Equal(game.levelSettings.usrGravityScale, game.ballGO.GetComponent<Rigidbody2D>().gravityScale);

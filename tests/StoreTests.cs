@@ -59,6 +59,8 @@ public class StoreTests : ListTests
 
         var pack = Cards("coinsProduct")[0];
         pack.PurchaseCoins();
+        // Earlier coin reports can be answered more than once; their answers set the total, so they are let through first.
+        Assert.True(Engine.RunUntil(() => WWW.Pending == 0));
         Engine.Run(0.5f);
         Assert.Equal(50, gm.userData.coinsAcumulated);
         Assert.Empty(server.Transactions);
@@ -100,19 +102,21 @@ public class PlayerSetUpTests : ServerTest
             TestScene.Fill(config);
         });
         Assert.True(Engine.RunUntil(() => config.heads.Count == 3));
-        Assert.Equal(new[] { "Jimenez", "Marcelo" }, config.heads.Skip(1).Select(h => h.head.name));
+        // The bundles load side by side, so the list follows the order they arrive in.
+        Assert.Equal(new[] { "Jimenez", "Marcelo" }, config.heads.Skip(1).Select(h => h.head.name).OrderBy(n => n));
 
         config.NextHead();
-        Assert.Equal("Jimenez(Clone)", config.curHead.name);
+        Assert.Equal(config.heads[1].head.name + "(Clone)", config.curHead.name);
         config.PrevHead();
         config.PrevHead();
-        Assert.Equal("Marcelo(Clone)", config.curHead.name);
+        Assert.Equal(config.heads[2].head.name + "(Clone)", config.curHead.name);
         config.NextUniform();
-        Assert.Equal("jimenez", config.curUniform.material.mainTexture.name);
+        Assert.Equal(config.uniforms[1].uniform, config.curUniform.material.mainTexture);
         config.PrevShoe();
-        Assert.Equal("marcelo", config.curShoes2.material.mainTexture.name);
+        Assert.Equal(config.shoes[2].uniform, config.curShoes2.material.mainTexture);
         config.SaveConfig();
         var saved = PersistentUserData.LoadUserData();
-        Assert.Equal((12, 11, 12), (saved.idHead, saved.idUniform, saved.idShoes));
+        Assert.Equal((config.heads[2].id, config.uniforms[1].id, config.shoes[2].id), (saved.idHead, saved.idUniform, saved.idShoes));
+        Assert.NotEqual(saved.idHead, saved.idUniform);
     }
 }

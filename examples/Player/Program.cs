@@ -23,7 +23,7 @@ public static class Program
         return settled ? 0 : 1;
     }
 
-    /// <summary>What the launch scenes hold: LogoLoading, Empty and Loading.</summary>
+    /// <summary>What the launch scenes hold: LogoLoading, Empty (with the push banner prefab) and Loading.</summary>
     public static void RegisterLaunchScenes()
     {
         SceneManager.Register(Settings.listLevels[SCENES.LOGOLOADING], () => new GameObject("LogoLoading").AddComponent<LogoLoading>());
@@ -37,7 +37,12 @@ public static class Program
             cover.AddComponent<SpriteRenderer>().color = Color.black;
             Inspector.Set(screen, "m_blackScreenCover", cover.AddComponent<FadeSprite>());
             cover.SetActive(false);
-            loading.AddComponent<Cloud>();
+            var banner = Engine.Prefab(new GameObject("PushNotification", typeof(Animator)));
+            var push = banner.AddComponent<ActivateNotification>();
+            push.animator = banner.GetComponent<Animator>();
+            push.notify = new GameObject("Text").AddComponent<TMPro.TextMeshProUGUI>();
+            push.notify.transform.SetParent(banner.transform);
+            loading.AddComponent<Cloud>().pushPrefab = banner;
             loading.AddComponent<ControlScenes>();
             new GameObject("Starting").AddComponent<Starting>();
         });

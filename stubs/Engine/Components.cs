@@ -124,6 +124,7 @@ namespace UnityEngine
         public bool flipX { get; set; }
         public bool flipY { get; set; }
     }
+    [RequireComponent(typeof(MeshRenderer))]
     public class TextMesh : Component
     {
         public Font font { get; set; }

@@ -34,6 +34,8 @@ namespace UnityEngine
         public static Object FindObjectOfType(Type type) =>
             Engine.LiveObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.comps).FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
+        public static T[] FindObjectsOfType<T>() where T : Object =>
+            Engine.LiveObjects().Where(g => g.activeInHierarchy && !g.asset).SelectMany(g => g.comps).OfType<T>().Where(c => !c.destroyed).ToArray();
 
         public static T Instantiate<T>(T original) where T : Object => Instantiate(original, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object
@@ -93,6 +95,9 @@ namespace UnityEngine
 
         public Component AddComponent(Type type)
         {
+            // The components a type requires are added first, as Unity does.
+            foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
+                if (GetComponent(r.type) == null) AddComponent(r.type);
             var c = (Component)Activator.CreateInstance(type, true);
             c.go = this;
             comps.Add(c);

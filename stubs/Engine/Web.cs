@@ -15,6 +15,8 @@ namespace UnityEngine
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(15) };
         internal static int pending;
+        /// <summary>Requests still waiting for their answer.</summary>
+        public static int Pending => pending;
         /// <summary>Every request sent, as "METHOD url", in order.</summary>
         public static readonly List<string> Sent = new List<string>();
 

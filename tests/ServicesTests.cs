@@ -1,0 +1,127 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Firebase.Messaging;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class PushNotificationTests : ServerTest
+{
+    [Fact]
+    public void TheTokenIsRegisteredAfterLogInAndMessagesShowOneAfterAnotherInOneBanner()
+    {
+        Launch();
+        Assert.True(RunUntilScene("Main"));
+        FirebaseMessaging.RaiseToken("device-1");
+        Assert.Equal("device-1", PersistentUserData.LoadUserData().tokenFirebase);
+
+        server.Players.Add(new GameServer.Player { id = 1, email = "bo@mail.test", password = "pw", name = "Bo", userToken = "tok1", imgSrc = server.Url + "/images/default.png" });
+        Cloud.instance.LogIn("bo@mail.test", "pw");
+        Assert.True(Engine.RunUntil(() => server.Devices.Count == 1));
+        Assert.Equal((1, "device-1", "English"), (server.Devices[0].player_id, server.Devices[0].token, server.Devices[0].country));
+        Assert.Equal("device-1", PersistentUserData.LoadUserData().tokenFirebase);
+
+        int vibrations = Handheld.Vibrations;
+        FirebaseMessaging.RaiseMessage(new Dictionary<string, string> { ["msg"] = "You were challenged" });
+        FirebaseMessaging.RaiseMessage(new Dictionary<string, string> { ["msg"] = "You won" });
+        var banners = UnityEngine.Object.FindObjectsOfType<ActivateNotification>();
+        var banner = Assert.Single(banners);
+        Assert.Equal("You were challenged", banner.notify.text);
+        Assert.True(banner.animator.GetBool("incoming-push"));
+
+        banner.animator.EnterState("Finish");
+        Assert.True(Engine.RunUntil(() => banner.notify.text == "You won"));
+        banner.animator.EnterState("New State");
+        Engine.Frame();
+        Assert.False(banner.animator.GetBool("push-finish"));
+        banner.animator.EnterState("Finish");
+        Assert.True(Engine.RunUntil(() => !banner));
+        Assert.Empty(UnityEngine.Object.FindObjectsOfType<ActivateNotification>());
+        Assert.Equal(vibrations + 2, Handheld.Vibrations);
+    }
+}
+
+public class LocalisationTests : GameTest
+{
+    [Fact]
+    public void TextsComeFromTheSystemLanguageAndAChangedLanguageIsKept()
+    {
+        Launch();
+        Assert.True(RunUntilScene("Main"));
+        Application.systemLanguage = SystemLanguage.Spanish;
+        try
+        {
+            LocalizeProForThisScene texts = null;
+            Engine.Build(() =>
+            {
+                var title = new GameObject("title").AddComponent<TextMeshProController>();
+                texts = new GameObject("Localize").AddComponent<LocalizeProForThisScene>();
+                texts.arrayTextsToChange = new[] { title };
+                texts.arrayDataFortexts = new[] { "title" };
+                texts.myScene = SCENES.FEED;
+            });
+            Engine.Frame();
+            var text = texts.arrayTextsToChange[0].GetComponent<TMPro.TextMeshProUGUI>();
+            Assert.Equal("Noticias", text.text);
+            Assert.Equal("SP", PersistentUserData.LoadUserData().language);
+
+            texts.ChangeLanguage("EN");
+            Assert.Equal("Feed", text.text);
+            Assert.Equal("EN", PersistentUserData.LoadUserData().language);
+        }
+        finally { Application.systemLanguage = SystemLanguage.English; }
+    }
+}
+
+public class AboutTests : ListTests
+{
+    [Fact]
+    public void TheLogOutButtonShowsOnlyToALoggedInPlayerAndPagesOpen()
+    {
+        AboutBH about = null;
+        SceneManager.Register("About", () =>
+        {
+            about = new GameObject("About").AddComponent<AboutBH>();
+            about.logOut = TestScene.Child(about.transform, "logOut").AddComponent<UnityEngine.UI.Button>();
+        });
+        ControlScenes.instance.GoToAbout();
+        Assert.True(RunUntilScene("About") && Engine.RunUntil(() => !about.logOut.gameObject.activeSelf));
+        about.OpenPage("https://example.org/terms");
+        Assert.Equal("https://example.org/terms", Application.OpenedUrls.Last());
+
+        SignUp("Ana", 0);
+        ControlScenes.instance.GoToAbout();
+        Assert.True(Engine.RunUntil(() => SceneManager.Loaded.Count(s => s == "About") == 2));
+        Engine.Frame();
+        Assert.True(about.logOut.gameObject.activeSelf);
+    }
+}
+
+public class SampleTests : GameTest
+{
+    [Fact]
+    public void Benchmark03SpawnsItsLabelsAndPaySendsAnUnpaidCanvasPayment()
+    {
+        foreach (var type in new[] { 0, 1 })
+        {
+            var bench = new GameObject("Benchmark").AddComponent<TMPro.Examples.Benchmark03>();
+            bench.SpawnType = type;
+            bench.NumberOfNPC = 3;
+            bench.TheFont = new Font();
+            Engine.Frame();
+        }
+        Assert.Equal(3, UnityEngine.Object.FindObjectsOfType<TMPro.TextMeshPro>().Length);
+        var meshes = UnityEngine.Object.FindObjectsOfType<TextMesh>();
+        Assert.Equal(3, meshes.Length);
+        Assert.All(meshes, m => Assert.Equal("@", m.text));
+
+        var pay = (Facebook.Unity.Example.ConsoleBase)new GameObject("Pay").AddComponent(Type.GetType("Facebook.Unity.Example.Pay, Game"));
+        pay.Typed["Product: "] = "https://example.org/coins.html";
+        pay.Pressed.Add("Call Pay");
+        pay.SendMessage("OnGUI");
+        Assert.Equal("https://example.org/coins.html", Facebook.Unity.FB.Payments.Last());
+        Assert.StartsWith("Error Response", pay.LastResponse);
+        Assert.Empty(Engine.Exceptions);
+    }
+}
