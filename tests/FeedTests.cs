@@ -66,6 +66,7 @@ public class FeedTests : ListTests
         Assert.Equal(new[] { "rankingMe(Clone)", "rankingNormal(Clone)" }, feed.mainParent.Find("ranking(Clone)").Cast<Transform>().Select(t => t.name));
         Assert.Equal("3003", Card("invite_friend").id_facebook);
         Assert.Equal(server.Event.name, Card("event").title1.text);
+        Assert.True(feed.mainParent.Find("eventos(Clone)/dots").GetChild(0).GetChild(0).gameObject.activeSelf);
         Assert.True(Engine.RunUntil(() => Card("info_tip").img_src.sprite != null));
 
         Facebook.Unity.FB.Profile = new Facebook.Unity.FacebookProfile { Id = "7007" };
