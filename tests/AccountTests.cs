@@ -101,7 +101,7 @@ public class AccountTests : ServerTest
         about.logOut = new GameObject("LogOut").AddComponent<Button>();
 
         about.LogOut();
-        Assert.True(Engine.RunUntil(() => UnityEngine.SceneManagement.SceneManager.Loaded.Count(s => s == "Main") == 2));
+        Assert.True(RunUntilSceneOpened("Main", 2));
 
         Assert.Equal(0, PersistentUserData.LoadUserData().mainId);
         Assert.False(gm.userData.isLogged);

@@ -69,8 +69,7 @@ public class FeedTests : ListTests
         Assert.True(feed.mainParent.Find("eventos(Clone)/dots").GetChild(0).GetChild(0).gameObject.activeSelf);
         Assert.True(Engine.RunUntil(() => Card("info_tip").img_src.sprite != null));
 
-        Facebook.Unity.FB.Profile = new Facebook.Unity.FacebookProfile { Id = "7007" };
-        Facebook.Unity.FB.LogInWithReadPermissions();
+        LogInToFacebook("7007");
         var tip = Card("info_tip");
         tip.FeedAction(0);
         Assert.Equal(tip.idAction[0].link, Application.OpenedUrls.Last());
@@ -131,7 +130,7 @@ public class FeedTests : ListTests
 
         Card("info_tip").FeedAction(1);
         Card("event").FeedAction(0);
-        Assert.True(Engine.RunUntil(() => SceneManager.Loaded.Count(s => s == "LogIn") == 2));
+        Assert.True(RunUntilSceneOpened("LogIn", 2));
     }
 
     [Fact]

@@ -40,6 +40,17 @@ public abstract class GameTest : IDisposable
     protected static bool RunUntilScene(string scene) =>
         Engine.RunUntil(() => SceneManager.Loaded.LastOrDefault() == scene && !(ScreenManager.instance?.isLoading ?? false));
 
+    /// <summary>Runs frames until the scene has opened the given number of times and no loading is going on.</summary>
+    protected static bool RunUntilSceneOpened(string scene, int times) =>
+        Engine.RunUntil(() => SceneManager.Loaded.Count(s => s == scene) == times) && RunUntilScene(scene);
+
+    /// <summary>Logs the Facebook stand-in in with a profile of that id.</summary>
+    protected static void LogInToFacebook(string id)
+    {
+        Facebook.Unity.FB.Profile = new Facebook.Unity.FacebookProfile { Id = id };
+        Facebook.Unity.FB.LogInWithReadPermissions();
+    }
+
     public virtual void Dispose()
     {
         Engine.Reset();

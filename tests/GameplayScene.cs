@@ -81,7 +81,7 @@ static class GameplayScene
         return g;
     }
 
-    public static GameObject[] Items() => new[]
+    static GameObject[] Items() => new[]
     {
         Item<InvertedControls>(1, "Untagged", i => i.timeWait = 4),
         Item<SlowPlayer>(2, "PlayerSlow", i => { i.waitingTime = 4; i.velocity = 0.5f; }),

@@ -47,7 +47,7 @@ public class GameplayTests : ListTests
         Assert.Equal(best, server.Campaigns[0].endurance);
 
         game.clickRestart();
-        Assert.True(Engine.RunUntil(() => UnityEngine.SceneManagement.SceneManager.Loaded.Count(s => s == "GameplayInfinito") == 2) && RunUntilScene("GameplayInfinito"));
+        Assert.True(RunUntilSceneOpened("GameplayInfinito", 2));
         GameplayScene.PlayAndLoseAllLives(45);
         Assert.True(Ended(game.cvOver));
         Assert.True(Engine.RunUntil(() => server.Campaigns[0].endurance > best));
@@ -87,8 +87,7 @@ public class GameplayTests : ListTests
         Assert.Equal(0f, BossController.currentBossHealth);
         Assert.True(Ended(game.cvWinner));
 
-        Facebook.Unity.FB.Profile = new Facebook.Unity.FacebookProfile { Id = "7007" };
-        Facebook.Unity.FB.LogInWithReadPermissions();
+        LogInToFacebook("7007");
         game.ShareFaceBook();
         Assert.True(game.checkShareFB.activeSelf);
         game.clickContinueLevel();
@@ -154,7 +153,7 @@ public class GameplayTests : ListTests
         bet.GoToChallenge("Challenge");
         Assert.Equal(new[] { 1 }, gm.itemsDistOrPu);
         Assert.Equal(1, gm.tutoChallengeBet);
-        Assert.True(Engine.RunUntil(() => UnityEngine.SceneManagement.SceneManager.Loaded.Count(s => s == "GameplayInfinito") == 2) && RunUntilScene("GameplayInfinito") && gm.isChallenge);
+        Assert.True(RunUntilSceneOpened("GameplayInfinito", 2) && gm.isChallenge);
         Assert.Equal("Challenge", game.fondo.material.mainTexture.name);
     }
 
@@ -181,7 +180,7 @@ public class GameplayTests : ListTests
         Touch(TouchPhase.Moved, 600);
         float right = player.position.x;
         Assert.True(right > 0);
-        var items = GameplayScene.Items().ToDictionary(i => int.Parse(i.name));
+        var items = game.ItemBH.GetComponent<ItemsBH>().items.ToDictionary(i => int.Parse(i.name));
         Object.Instantiate(items[1]);
         Engine.Frame();
         Assert.Equal(-1, PlayerMove.direction);

@@ -116,8 +116,7 @@ public class ChallengeListTests : ListTests
         Assert.Equal("Bo", TestScene.Content(challenge.svOnline).GetChild(0).GetComponent<ControlButtons>().cName.text);
         Assert.Equal(0, TestScene.Content(challenge.svFriends).childCount);
 
-        Facebook.Unity.FB.Profile = new Facebook.Unity.FacebookProfile { Id = "9009" };
-        Facebook.Unity.FB.LogInWithReadPermissions();
+        LogInToFacebook("9009");
         var row = TestScene.Content(challenge.svWorld).GetChild(0).GetComponent<ControlButtons>();
         TestScene.Child(row.transform, "Invite_btn").AddComponent<UnityEngine.UI.Button>();
         row.fb_id = "3003";

@@ -74,8 +74,7 @@ public class ProfileTests : ListTests
         jimenez.ButtonCharacter();
         Assert.Equal(11, gm.userData.idHead);
         Assert.True(profile.cvCharacterDesc.activeSelf);
-        Facebook.Unity.FB.Profile = new Facebook.Unity.FacebookProfile { Id = "8008" };
-        Facebook.Unity.FB.LogInWithReadPermissions();
+        LogInToFacebook("8008");
         profile.SharePersonaje();
         Assert.Equal(jimenez.character.shareImageUrl, Facebook.Unity.FB.Shared.Last().ToString());
     }

@@ -92,7 +92,7 @@ public class AboutTests : ListTests
 
         SignUp("Ana", 0);
         ControlScenes.instance.GoToAbout();
-        Assert.True(Engine.RunUntil(() => SceneManager.Loaded.Count(s => s == "About") == 2));
+        Assert.True(RunUntilSceneOpened("About", 2));
         Engine.Frame();
         Assert.True(about.logOut.gameObject.activeSelf);
     }
