@@ -31,11 +31,10 @@ namespace UnityEngine
             var go = target as GameObject ?? (target as Component)?.gameObject;
             if (go) go.transform.root.gameObject.persistent = true;
         }
-        public static Object FindObjectOfType(Type type) =>
-            Engine.LiveObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.comps).FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
+        static IEnumerable<Component> SceneComponents() => Engine.SceneObjects().SelectMany(g => g.comps).Where(c => !c.destroyed);
+        public static Object FindObjectOfType(Type type) => SceneComponents().FirstOrDefault(type.IsInstanceOfType);
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-        public static T[] FindObjectsOfType<T>() where T : Object =>
-            Engine.LiveObjects().Where(g => g.activeInHierarchy && !g.asset).SelectMany(g => g.comps).OfType<T>().Where(c => !c.destroyed).ToArray();
+        public static T[] FindObjectsOfType<T>() where T : Object => SceneComponents().OfType<T>().ToArray();
 
         public static T Instantiate<T>(T original) where T : Object => Instantiate(original, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object
@@ -129,10 +128,10 @@ namespace UnityEngine
             if (!any) Debug.LogError("SendMessage " + methodName + " has no receiver on " + name);
         }
 
-        public static GameObject Find(string name) => Engine.LiveObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+        public static GameObject Find(string name) => Engine.SceneObjects().FirstOrDefault(g => g.name == name);
         public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
         public static GameObject FindGameObjectWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-        public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.LiveObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
+        public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.SceneObjects().Where(g => g.tag == tag).ToArray();
         public static GameObject CreatePrimitive(PrimitiveType type)
         {
             var go = new GameObject(type.ToString());
