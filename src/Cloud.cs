@@ -742,11 +742,13 @@ public class Cloud : Singleton<Cloud>
                     Facebook.Unity.FB.LogOut();
 
                 // Saving a new UserData overwrites the stored profile, including the id, token and
-                // pending coin and purchase queues.
+                // pending coin and purchase queues; only the device's push token is kept.
                 UserData newUserData = new UserData();
+                newUserData.tokenFirebase = gm.userData.tokenFirebase;
                 PersistentUserData.SaveUserData(newUserData);
                 RemoveImage();
                 FBManager.Instance.profilePic = null;
+                FBManager.Instance.imgTexture = null;
 
                 Destroy(GameObject.Find("Loading"));
                 ControlScenes.instance.RestartApp();
@@ -760,9 +762,11 @@ public class Cloud : Singleton<Cloud>
                     Facebook.Unity.FB.LogOut();
 
                 UserData newUserData = new UserData();
+                newUserData.tokenFirebase = gm.userData.tokenFirebase;
                 PersistentUserData.SaveUserData(newUserData);
                 RemoveImage();
                 FBManager.Instance.profilePic = null;
+                FBManager.Instance.imgTexture = null;
 
                 Destroy(GameObject.Find("Loading"));
                 ControlScenes.instance.RestartApp();
@@ -1311,13 +1315,20 @@ public class Cloud : Singleton<Cloud>
     }
 
     /// <summary>
-    /// Firebase messages and notification-finished events are both wired to the push queue. Neither
-    /// handler is removed in this class.
+    /// Firebase messages and notification-finished events are both wired to the push queue; both
+    /// handlers are removed when this Cloud is destroyed.
     /// </summary>
     void Start()
     {
         Firebase.Messaging.FirebaseMessaging.MessageReceived += OnMessageReceived;
         ActivateNotification.handlerFinished += FinishShowPush;
+    }
+
+    void OnDestroy()
+    {
+        Firebase.Messaging.FirebaseMessaging.MessageReceived -= OnMessageReceived;
+        ActivateNotification.handlerFinished -= FinishShowPush;
+        goPushEnable = false;
     }
 
     /// <summary>

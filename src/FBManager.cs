@@ -165,13 +165,13 @@ public class FBManager : MonoBehaviour
 
     public static bool isLoadOrDownloadImg;
     /// <summary>
-    /// A given picture becomes the own picture, is cached and uploaded; a null call with no own
-    /// picture loads from cache when present.
+    /// A given picture (for this call only) or the own picture is cached and uploaded; a null call
+    /// with no own picture loads from cache when present.
     /// </summary>
     public void DownloadAndCacheOwnImg(Texture2D img)
     {
-        if (img != null) imgTexture = img;
-        if (imgTexture != null)
+        if (img == null) img = imgTexture;
+        if (img != null)
         {
             isLoadOrDownloadImg = true;
 
@@ -187,14 +187,14 @@ public class FBManager : MonoBehaviour
             {
                 Debug.Log("Saving image");
                 Debug.Log(localName);
-                File.WriteAllBytes(localName, imgTexture.EncodeToJPG());
+                File.WriteAllBytes(localName, img.EncodeToJPG());
             }
             catch (Exception ex)
             {
                 isLoadOrDownloadImg = false;
                 Debug.Log("Erroron saving: " + ex.Message);
             }
-            Cloud.instance.UploadAvatar(imgTexture);
+            Cloud.instance.UploadAvatar(img);
         }
         else
         {

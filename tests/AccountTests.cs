@@ -37,6 +37,11 @@ public class AccountTests : ServerTest
         Assert.True(PersistentUserData.LoadUserData().isLogged);
         Assert.Equal(avatar.EncodeToPNG(), File.ReadAllBytes(OwnPicture));
         Assert.Equal(avatar.EncodeToPNG(), server.Images[player.imgSrc.Split('/').Last()]);
+
+        var challenge = ChallengeListTests.Build();
+        Assert.True(Engine.RunUntil(() => challenge.profileImage.sprite != null && challenge.profileImageInfo.sprite != null));
+        Assert.Equal(avatar.EncodeToPNG(), challenge.profileImage.sprite.texture.EncodeToPNG());
+        Assert.Single(WWW.Sent, r => r.Contains("/api/upload-image"));
     }
 
     [Fact]
@@ -94,9 +99,10 @@ public class AccountTests : ServerTest
     [Fact]
     public void LogOutWipesTheProfileAndThePictureAndRestarts()
     {
-        Cloud.instance.SignUp("eva@mail.test", "pw", "Eva", new Texture2D(8, 8));
+        FB.Profile = new FacebookProfile { Id = "1001", FirstName = "Carla", LastName = "Diaz" };
+        FBManager.Instance.ButtonLogin();
         Assert.True(RunUntilScene("Challenge"));
-        Assert.True(File.Exists(OwnPicture));
+        Assert.True(Engine.RunUntil(() => File.Exists(OwnPicture)));
         var about = new GameObject("About").AddComponent<AboutBH>();
         about.logOut = new GameObject("LogOut").AddComponent<Button>();
 
@@ -108,6 +114,13 @@ public class AccountTests : ServerTest
         Assert.False(File.Exists(OwnPicture));
         Assert.Equal((int)STATUS.OFFLINE, server.Players[0].status);
         Assert.Contains("LogoLoading", UnityEngine.SceneManagement.SceneManager.Loaded.Skip(3));
+
+        Cloud.instance.SignUp("eva@mail.test", "pw", "Eva", null);
+        Assert.True(RunUntilSceneOpened("Challenge", 2));
+        ChallengeListTests.Build();
+        Engine.Run(1f);
+        Assert.False(File.Exists(OwnPicture));
+        Assert.DoesNotContain("avatar", server.Players[1].imgSrc);
     }
 
     [Fact]

@@ -39,6 +39,14 @@ public class PushNotificationTests : ServerTest
         Assert.True(Engine.RunUntil(() => !banner));
         Assert.Empty(UnityEngine.Object.FindObjectsOfType<ActivateNotification>());
         Assert.Equal(vibrations + 2, Handheld.Vibrations);
+
+        Cloud.instance.LogOut();
+        Assert.True(RunUntilSceneOpened("Main", 2));
+        server.Players.Add(new GameServer.Player { id = 2, email = "cy@mail.test", password = "pw", name = "Cy", userToken = "tok2", imgSrc = server.Url + "/images/default.png" });
+        Cloud.instance.LogIn("cy@mail.test", "pw");
+        Assert.True(Engine.RunUntil(() => server.Devices.Any(d => d.player_id == 2 && d.token == "device-1")));
+        FirebaseMessaging.RaiseMessage(new Dictionary<string, string> { ["msg"] = "Welcome, Cy" });
+        Assert.Equal("Welcome, Cy", Assert.Single(UnityEngine.Object.FindObjectsOfType<ActivateNotification>()).notify.text);
     }
 }
 
