@@ -212,6 +212,7 @@ public class StoreBH : Singleton<StoreBH>
                         cb.idProduct = l.store_id;
                         Purchaser.instance.AddProduct(cb.idProduct, (l.consumable == 1));
                     }
+                    cb.product_id = l.product_id;
                     cb.idCharacter = l.item_id;
                     Cloud.instance.CargaImagen(cb.img_src, l.background_url);
                     cb.consumable = l.consumable == 1;

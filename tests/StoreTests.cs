@@ -9,10 +9,9 @@ public class StoreTests : ListTests
 {
     static StoreBH store;
 
-    /// <summary>What the store scene holds: the list and its prefabs, the purchaser, the new-character preview.</summary>
+    /// <summary>What the store scene holds: the list and its prefabs, the new-character preview (the purchaser is on Loading).</summary>
     static void RegisterStoreScene() => SceneManager.Register("Store", () =>
     {
-        new GameObject("Purchaser").AddComponent<Purchaser>();
         store = new GameObject("Store").AddComponent<StoreBH>();
         store.myCamera = new GameObject("StoreCamera", typeof(Camera)).GetComponent<Camera>();
         store.myCamera.gameObject.AddComponent<ForceIphoneXStore>();
@@ -76,6 +75,22 @@ public class StoreTests : ListTests
         store.PlayWith();
         Assert.Equal((12, 12, 12), (gm.userData.idHead, gm.userData.idUniform, gm.userData.idShoes));
         Assert.Equal(new[] { 11, 12 }, PersistentUserData.LoadUserData().characters.Select(c => c.id).Where(i => i > 0));
+
+        ControlScenes.instance.GoToStore();
+        Assert.True(RunUntilSceneOpened("Store", 2) && Engine.RunUntil(() => Cards("coinsProduct").Length == 2 && Cards("coinsProduct")[0].textSignoWhite.text == "USD"));
+        var zombie = Cards("characterOffer").Single();
+        zombie.PurchaseProduct();
+        Engine.Run(0.5f);
+        Assert.Equal("offer_zombie", UnityPurchasing.Purchases.Last());
+        Assert.DoesNotContain(14, server.Players[0].items);
+        UnityPurchasing.PayNextPurchase = true;
+        zombie.PurchaseProduct();
+        Assert.True(Engine.RunUntil(() => server.Players[0].items.Contains(14)));
+        var cris = Cards("characterIAP").Single(c => c.idCharacter == 13);
+        UnityPurchasing.PayNextPurchase = true;
+        cris.PurchaseProduct();
+        Assert.True(Engine.RunUntil(() => server.Players[0].items.Contains(13) && store.head.name == "Cris(Clone)"));
+        Assert.Empty(gm.userData.viewTransactions);
     }
 }
 

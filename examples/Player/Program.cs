@@ -43,6 +43,7 @@ public static class Program
             push.notify = new GameObject("Text").AddComponent<TMPro.TextMeshProUGUI>();
             push.notify.transform.SetParent(banner.transform);
             loading.AddComponent<Cloud>().pushPrefab = banner;
+            loading.AddComponent<Purchaser>();
             loading.AddComponent<ControlScenes>();
             new GameObject("Starting").AddComponent<Starting>();
         });

@@ -125,7 +125,7 @@ namespace UnityEngine.Purchasing
     /// <summary>Billing: every purchase answers unpaid, unless a test's own call set PayNextPurchase.</summary>
     public static class UnityPurchasing
     {
-        /// <summary>Set by a test to let the next purchase be paid; it resets after that purchase.</summary>
+        /// <summary>Set by a test to let the next purchase be paid; it resets after that purchase and at Engine.Reset.</summary>
         public static bool PayNextPurchase;
         public static readonly List<string> Purchases = new List<string>();
 

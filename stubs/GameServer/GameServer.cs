@@ -59,7 +59,7 @@ public class GameServer : IDisposable
             new Product { id = 3, item = 11, storeId = "", kind = "rare", prefab = "Jimenez", costCoins = 50 },
             new Product { id = 4, item = 12, storeId = "rare_marcelo", kind = "rare", prefab = "Marcelo", costMoney = 2 },
             new Product { id = 5, item = 13, storeId = "legend_cris", kind = "legendary", prefab = "Cris", costMoney = 5 },
-            new Product { id = 6, item = 14, storeId = "", kind = "rare_offer", prefab = "Zombie", costCoins = 30 },
+            new Product { id = 6, item = 14, storeId = "offer_zombie", kind = "rare_offer", prefab = "Zombie", costMoney = 1 },
         };
         Event = new ViewEventDetail
         {
