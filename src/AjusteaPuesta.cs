@@ -15,8 +15,8 @@ public class AjusteaPuesta : Singleton<AjusteaPuesta> {
 
     #region MonoBehaviour
     /// <summary>
-    /// Runs every frame to clamp the field: empty or below 1 becomes 0, and above limite it is
-    /// replaced by the total coins text. Int32.Parse throws on non-numeric or overflowing text.
+    /// Runs every frame to clamp the field: empty or below 1 becomes 0, and above limite it
+    /// becomes limite. Int32.Parse throws on non-numeric or overflowing text.
     /// </summary>
     void Update () {
         if (string.IsNullOrEmpty(inputText.text))
@@ -26,7 +26,7 @@ public class AjusteaPuesta : Singleton<AjusteaPuesta> {
         }
         else if (System.Int32.Parse(inputText.text) > limite)
         {
-            inputText.text = coins.text;
+            inputText.text = limite.ToString();
             return;
         }
         else if (System.Int32.Parse(inputText.text) < 1)

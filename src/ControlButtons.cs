@@ -334,6 +334,7 @@ public class ControlButtons : MonoBehaviour
                 break;
 
             case 7:
+                GameManager.Instance.currentControl = this;
                 GameManager.Instance.currentChallenge = new ViewChallengePlayed();
                 GameManager.Instance.currentChallenge.challenge_id = challengeInfo.id;
                 // The challenge's distractor ids are passed along, and the power-up list is always

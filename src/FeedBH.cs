@@ -407,6 +407,9 @@ public class FeedBH : Singleton<FeedBH>
                             c.bet.text = item.bet.ToString();
                             c.idAction = item.action;
                             c.challengeInfo = item.challenge_info;
+                            c.user_id = item.user_id;
+                            c.amount = item.current_coins;
+                            c.transit_coins = item.transit_coins;
                             Cloud.instance.CargaImagen(c.challenger_img, item.challenger_img);
                             
                             break;
@@ -626,6 +629,9 @@ public class FeedBH : Singleton<FeedBH>
                             c.idAction = item.action;
                             c.challengeInfo = item.challenge_info;
                             c.betSecretChallenge = item.bet;
+                            c.user_id = item.user_id;
+                            c.amount = item.current_coins;
+                            c.transit_coins = item.transit_coins;
 
                             if (item.animation > 0)
                             {

@@ -51,6 +51,9 @@ public class ChallengeTests : ListTests
         bet.sliderBet.value = 0.5f;
         bet.SliderChanged();
         Assert.Equal("15", bet.inputText.text);
+        bet.inputText.text = "999";
+        Engine.Frame();
+        Assert.Equal("30", bet.inputText.text);
         bet.inputText.text = "10";
         bet.CampoChanged();
         Assert.Equal(10f / 30, bet.sliderBet.value, 3);
@@ -107,6 +110,11 @@ public class ChallengeTests : ListTests
         game.ApuestaRematch();
         Assert.True(game.cvApuesta.activeSelf && game.containerOnline.activeSelf);
         Assert.Equal(game.containerOnline.transform.Find("TextMeshPro - InputField").GetComponent<TMPro.TMP_InputField>(), AjusteaPuesta.instance.inputText);
+        AjusteaPuesta.instance.inputText.text = "999";
+        Engine.Frame();
+        AjusteaPuesta.instance.ButtonChallenge("Amigos");
+        Assert.True(Engine.RunUntil(() => server.Challenges.Count == 3));
+        Assert.Equal((bo, ana, 35), (server.Challenges[2].challenger, server.Challenges[2].challenged, server.Challenges[2].bet));
         Assert.Empty(Engine.Exceptions);
     }
 

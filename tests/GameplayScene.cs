@@ -141,6 +141,7 @@ static class GameplayScene
         game.cvApuesta = TestScene.BetPanel(game.transform);
         game.containerOnline = TestScene.BetContainer(game.transform, "containerOnline");
         TestScene.Fill(game);
+        foreach (var panel in new[] { game.winChallenge, game.waitChallenge, game.loseChallenge, game.buttonsRematch }) panel.SetActive(false);
         game.levelSettings = new GameSettings.Level { speedItemUp = 0.5f, speedItemDown = 0.5f, ballHeadForce = 15.3f, frequencyCoins = 15, linearDragBall = 0.4f, usrGravityScale = 0.6f,
             usrSpeed = 1.5f, frequencyUpdateSettings = 20, frequencyFirstUpdateEnemies = 10, frequencyUpdateEnemies = 30, tiredBossTime = 5, durationDirty = 2, nMassiveAttack = 5 };
         if (withBoss) Boss();

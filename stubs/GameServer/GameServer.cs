@@ -450,7 +450,7 @@ public class GameServer : IDisposable
                 var myScore = c.challenger == id ? c.challengerScore : c.challengedScore;
                 var rivalScore = c.challenger == id ? c.challengedScore : c.challengerScore;
                 if (c.state == "open" && c.challenged == id && myScore == null)
-                    feed.Add(Card(c.secret ? "secret_challenge" : "pending_challenge", new Info { challenger_name = challenger.name, challenger_img = challenger.imgSrc, bet = c.bet, life_time = LifeTime(c.at), challenge_info = Info(c), action = Acts((7, null), (8, null)) }));
+                    feed.Add(Card(c.secret ? "secret_challenge" : "pending_challenge", new Info { challenger_name = challenger.name, challenger_img = challenger.imgSrc, bet = c.bet, life_time = LifeTime(c.at), challenge_info = Info(c), user_id = challenger.id, current_coins = challenger.balance, transit_coins = Transit(challenger.id), action = Acts((7, null), (8, null)) }));
                 else if (c.state == "open" && myScore != null && rivalScore == null)
                     feed.Add(Card("wait_challenge_answer", new Info { title = "Waiting for " + rival.name, description = "Your score: " + myScore, challenged_name = rival.name, challenged_img = rival.imgSrc, life_time = LifeTime(c.at), action = Acts() }));
                 else if (c.state == "refused" && c.challenger == id)
