@@ -1122,13 +1122,14 @@ public class Cloud : Singleton<Cloud>
         {
             yield return download;
             // Any non-empty body, error pages included, is parsed as a balance and overwrites the
-            // local coin total.
+            // local coin total and the Feed's coin label.
             if (!string.IsNullOrEmpty(download.text))
             {
                 print(download.text + "*******************************");
                 Balance balance = JsonUtility.FromJson<Balance>(download.text);
                 gm.userData.coinsAcumulated = balance.current_coins;
                 PersistentUserData.SaveUserData(gm.userData);
+                FeedBH.instance.coins.text = balance.current_coins.ToString();
             }
             if (download.error != null)
             {

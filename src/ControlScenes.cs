@@ -116,6 +116,8 @@ public class ControlScenes : Singleton<ControlScenes> {
             {
                 // Profiles opened from here return to the feed.
                 GameManager.instance.prevProfileScene = Settings.listLevels[SCENES.FEED];
+                GameManager.instance.idCurrentUser = 0;
+                GameManager.instance.isProfileFriend = false;
                 ScreenManager.instance.sceneName = Settings.listLevels[SCENES.PROFILE];
                 ScreenManager.instance.chargeLoading = true;
             }

@@ -122,6 +122,31 @@ public class FeedTests : ListTests
     }
 
     [Fact]
+    public void AfterALogInTheFeedShowsTheAccountsCoinsGroupsPendingChallengesAndPages()
+    {
+        int ana = SignUp("Ana", 30), bo = SignUp("Bo", 40), cy = SignUp("Cy", 50);
+        // Bo and Cy challenged Ana, and played three challenges between them.
+        GameServer.Challenge Challenge(int id, int challenger, int challenged, string state) =>
+            new GameServer.Challenge { id = id, challenger = challenger, challenged = challenged, bet = id, state = state, winner = cy, distractors = new(), powerUps = new() };
+        server.Challenges.AddRange(new[] { Challenge(1, bo, cy, "done"), Challenge(2, cy, bo, "done"), Challenge(3, bo, cy, "done"), Challenge(4, bo, ana, "open"), Challenge(5, cy, ana, "open") });
+        Cloud.instance.LogIn("Ana@mail.test", "pw");
+        Assert.True(Engine.RunUntil(() => gm.userData.mainId == ana) && RunUntilSceneOpened("Challenge", 4));
+        RegisterFeedScene();
+        Assert.True(OpenFeed(10));
+        Assert.True(Engine.RunUntil(() => feed.coins.text == "30"));
+
+        var pending = feed.mainParent.Find("pendientesInvite(Clone)/Viewport/Content").GetComponentsInChildren<ControlButtons>();
+        Assert.Equal(new[] { ("Cy", cy), ("Bo", bo) }, pending.Select(c => (c.challenger_name.text, c.user_id)));
+        var recent = feed.mainParent.GetComponentsInChildren<ControlButtons>().Where(c => c.name == "recent_challenge(Clone)");
+        Assert.Equal(new[] { "Bo Cy 3", "Cy Bo 2", "Bo Cy 1" }, recent.Select(c => c.challenger_name.text + " " + c.challenged_name.text + " " + c.bet.text));
+
+        feed.mainParent.parent.parent.GetComponent<ScrollRect>().verticalNormalizedPosition = -0.1f;
+        Assert.True(Engine.RunUntil(() => feed.mainParent.Find("info_tip(Clone)") != null));
+        Engine.Frame();
+        Assert.Equal(new[] { "info_tip(Clone)" }, feed.mainParent.Cast<Transform>().Select(t => t.name));
+    }
+
+    [Fact]
     public void LoggedOutFeedIsTheGeneralOneAndItsActionsGoToLogIn()
     {
         RegisterFeedScene();

@@ -106,6 +106,8 @@ public class ChallengeListTests : ListTests
         int bo = SignUp("Bo", 50);
         Assert.True(Engine.RunUntil(() => server.Players[0].status == (int)STATUS.OFFLINE && server.Players[1].status == (int)STATUS.ONLINE));
         SignUp("Cy", 20);
+        server.Players[2].facebookId = "9009";
+        server.FacebookFriends["9009"] = new System.Collections.Generic.Dictionary<string, string> { ["4004"] = "Dee", ["5005"] = "Eli" };
 
         var challenge = Build();
         Assert.True(Engine.RunUntil(() => TestScene.Content(challenge.svWorld).childCount == 2 && TestScene.Content(challenge.svOnline).childCount == 1));
@@ -114,24 +116,31 @@ public class ChallengeListTests : ListTests
         Assert.Equal(new[] { "Bo", "Ana" }, world.Select(r => r.cName.text));
         Assert.Equal(new[] { bo, ana }, world.Select(r => r.user_id));
         Assert.Equal("Bo", TestScene.Content(challenge.svOnline).GetChild(0).GetComponent<ControlButtons>().cName.text);
-        Assert.Equal(0, TestScene.Content(challenge.svFriends).childCount);
+        Assert.True(Engine.RunUntil(() => TestScene.Content(challenge.svFriends).childCount == 3));
+        var inviteAll = TestScene.Content(challenge.svFriends).GetChild(0).GetComponent<ControlButtons>();
+        Assert.Equal(new[] { "Dee", "Eli" }, TestScene.Content(challenge.svFriends).Cast<Transform>().Skip(1).Select(t => t.GetComponent<ControlButtons>().cName.text));
 
         LogInToFacebook("9009");
         var row = TestScene.Content(challenge.svWorld).GetChild(0).GetComponent<ControlButtons>();
         TestScene.Child(row.transform, "Invite_btn").AddComponent<UnityEngine.UI.Button>();
-        row.fb_id = "3003";
+        row.fb_id = "4004";
         row.Invite();
         Assert.True(Engine.RunUntil(() => server.Invites.Count == 1));
-        Assert.Equal("3003", server.Invites[0].friend_facebook_id);
+        Assert.Equal("4004", server.Invites[0].friend_facebook_id);
         Assert.Equal(gm.userData.mainId, server.Invites[0].player_referrer_id);
-        Assert.Equal(new[] { "3003" }, Facebook.Unity.FB.Requests.Single());
+        Assert.Equal(new[] { "4004" }, Facebook.Unity.FB.Requests.Single());
         Assert.True(challenge.cvInvited.activeSelf && challenge.ivitedScreen.activeSelf);
         Assert.False(row.transform.Find("Invite_btn").GetComponent<UnityEngine.UI.Button>().interactable);
 
-        row.nonInvitedFriends = new System.Collections.Generic.List<InfoRanking> { new InfoRanking { facebook_id = "4004" }, new InfoRanking { facebook_id = "5005" } };
-        TestScene.Child(row.transform, "Invite Them").AddComponent<UnityEngine.UI.Button>();
-        row.InviteAll();
+        TestScene.Child(inviteAll.transform, "Invite Them").AddComponent<UnityEngine.UI.Button>();
+        inviteAll.InviteAll();
         Assert.True(Engine.RunUntil(() => server.Invites.Count == 3));
         Assert.Equal(new[] { "4004", "5005" }, Facebook.Unity.FB.Requests.Last());
+
+        ControlScenes.instance.GoToChallenge();
+        Assert.True(RunUntilSceneOpened("Challenge", 4));
+        challenge = Build();
+        Assert.True(Engine.RunUntil(() => TestScene.Content(challenge.svFriends).childCount == 2));
+        Assert.Equal(new[] { "invited(Clone)", "invited(Clone)" }, TestScene.Content(challenge.svFriends).Cast<Transform>().Select(t => t.name));
     }
 }

@@ -61,7 +61,7 @@ public class ProfileTests : ListTests
 
         Cloud.instance.LogIn("Ana@mail.test", "pw");
         Assert.True(RunUntilScene("Challenge"));
-        ControlScenes.instance.GoToProfile("Feed");
+        ControlScenes.instance.GoToProfile();
         Assert.True(RunUntilScene("Perfil"));
         Assert.True(Engine.RunUntil(() => profile.userName.text == "Ana" && profile.heads != null && profile.heads.ContainsKey(11)));
         Assert.Equal("1", profile.puesto.text);

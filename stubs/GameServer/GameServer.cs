@@ -44,6 +44,8 @@ public class GameServer : IDisposable
     public readonly List<ViewEventRegistration> Registrations = new List<ViewEventRegistration>();
     public readonly List<TokenFirebase> Devices = new List<TokenFirebase>();
     public readonly Dictionary<string, byte[]> Images = new Dictionary<string, byte[]>();
+    /// <summary>Each player's Facebook friends (id to name) by Facebook id, which the real server reads with the access token; the caller sets them.</summary>
+    public readonly Dictionary<string, Dictionary<string, string>> FacebookFriends = new Dictionary<string, Dictionary<string, string>>();
     public readonly List<Product> Products;
     public readonly ViewEventDetail Event;
     /// <summary>Every request served, as "METHOD path status".</summary>
@@ -143,7 +145,7 @@ public class GameServer : IDisposable
             case "GET player/ranking/worldwide": return Json(new ViewRanking { info = Ranking(Id(2), Players), data = new List<InfoRanking>() });
             case "GET player/ranking/friends": return Json(new ViewRanking { info = Ranking(Id(2), Players.Where(p => p.id == Id(2) || Friends(Id(2)).Contains(p))), data = new List<InfoRanking>() });
             case "GET player/ranking/arcade": return Json(new ViewRanking { info = Arcade(Id(2)), data = new List<InfoRanking>() });
-            case "GET player/friends": return Json(new Friends { reward_coins = 10, friends_info = Ranking(Id(2), Friends(Id(2))), non_invited_friends_info = new List<InfoRanking>(), invited_friends_info = Invites.Where(i => i.player_referrer_id == Id(2)).Select(i => new InfoRanking { name = i.friend_facebook_id, facebook_id = i.friend_facebook_id, img_src = Url + "/images/default.png" }).ToList() });
+            case "GET player/friends": return Json(new Friends { reward_coins = 10, friends_info = Ranking(Id(2), Friends(Id(2))), non_invited_friends_info = NonInvitedFriends(Id(2)), invited_friends_info = Invites.Where(i => i.player_referrer_id == Id(2)).Select(i => i.friend_facebook_id).Distinct().Select(f => new InfoRanking { name = f, facebook_id = f, img_src = Url + "/images/default.png" }).ToList() });
             case "GET player/events": return Json(new ViewEvents { events = Registrations.Where(r => r.player_id == Id(2)).Select(r => new MyEvent { event_id = r.event_id, name = Event.name, time = "48:00:00", registered_at = Now, expires_at = Event.expires_at, team = Event.teams.First(t => t.team_id == r.team_id) }).ToList() });
             case "GET players-list/worldwide": return Json(new ViewRanking { info = Ranking(Id(2), Players.Where(p => p.id != Id(2))), data = new List<InfoRanking>() });
             case "GET players-list/online": return Json(new ViewRanking { info = Ranking(Id(2), Players.Where(p => p.id != Id(2) && p.status == (int)STATUS.ONLINE)), data = new List<InfoRanking>() });
@@ -235,6 +237,12 @@ public class GameServer : IDisposable
 
     int Transit(int id) => Challenges.Where(c => c.state == "open" && (c.challenger == id || c.challenged == id)).Sum(c => c.bet);
     int Position(Player p) => Players.OrderByDescending(x => x.balance).ThenBy(x => x.id).ToList().IndexOf(p) + 1;
+
+    /// <summary>The player's Facebook friends who have not joined and were not invited by the player.</summary>
+    List<InfoRanking> NonInvitedFriends(int id) =>
+        (FacebookFriends.TryGetValue(Find(id)?.facebookId ?? "", out var friends) ? friends : new Dictionary<string, string>())
+            .Where(f => !Players.Any(p => p.facebookId == f.Key) && !Invites.Any(i => i.player_referrer_id == id && i.friend_facebook_id == f.Key))
+            .Select(f => new InfoRanking { name = f.Value, facebook_id = f.Key, img_src = Url + "/images/default.png" }).ToList();
 
     List<Player> Friends(int id)
     {
@@ -441,6 +449,7 @@ public class GameServer : IDisposable
         var me = Find(id);
         if (me != null)
         {
+            Feed pending = null;
             foreach (var c in Challenges.Where(c => c.challenger == id || c.challenged == id).OrderByDescending(c => c.id))
             {
                 var rival = Find(c.challenger == id ? c.challenged : c.challenger);
@@ -449,12 +458,19 @@ public class GameServer : IDisposable
                 if (rival == null) continue;
                 var myScore = c.challenger == id ? c.challengerScore : c.challengedScore;
                 var rivalScore = c.challenger == id ? c.challengedScore : c.challengerScore;
-                if (c.state == "open" && c.challenged == id && myScore == null)
-                    feed.Add(Card(c.secret ? "secret_challenge" : "pending_challenge", new Info { challenger_name = challenger.name, challenger_img = challenger.imgSrc, bet = c.bet, life_time = LifeTime(c.at), challenge_info = Info(c), user_id = challenger.id, current_coins = challenger.balance, transit_coins = Transit(challenger.id), action = Acts((7, null), (8, null)) }));
+                var challenge = new Info { challenger_name = challenger.name, challenger_img = challenger.imgSrc, bet = c.bet, life_time = LifeTime(c.at), challenge_info = Info(c), user_id = challenger.id, current_coins = challenger.balance, transit_coins = Transit(challenger.id), action = Acts((7, null), (8, null)) };
+                if (c.state == "open" && c.challenged == id && myScore == null && c.secret)
+                    feed.Add(Card("secret_challenge", challenge));
+                else if (c.state == "open" && c.challenged == id && myScore == null)
+                {
+                    // Every pending challenge goes in one entry, which the game shows in one horizontal list.
+                    if (pending == null) feed.Add(pending = Card("pending_challenge"));
+                    pending.info.Add(challenge);
+                }
                 else if (c.state == "open" && myScore != null && rivalScore == null)
                     feed.Add(Card("wait_challenge_answer", new Info { title = "Waiting for " + rival.name, description = "Your score: " + myScore, challenged_name = rival.name, challenged_img = rival.imgSrc, life_time = LifeTime(c.at), action = Acts() }));
                 else if (c.state == "refused" && c.challenger == id)
-                    feed.Add(Card("rejected_challenge", new Info { title = "Challenge refused", description = rival.name + " refused your challenge", quitter_name = rival.name, quitter_img = rival.imgSrc, action = Acts((6, null)), user_id = rival.id }));
+                    feed.Add(Card("rejected_challenge", new Info { title = "Challenge refused", description = rival.name + " refused your challenge", quitter_name = rival.name, quitter_img = rival.imgSrc, action = Acts() }));
                 else if (c.state == "done" && c.winner == 0)
                     feed.Add(Card("draw", new Info { title = "Draw", description = "Draw against " + rival.name, challenged_name = rival.name, challenged_img = rival.imgSrc, coins = 0, action = Acts() }));
                 else if (c.state == "done" && c.winner == id)
@@ -462,6 +478,9 @@ public class GameServer : IDisposable
                 else if (c.state == "done")
                     feed.Add(Card("rematch", new Info { title = "Rematch", description = rival.name + " beat you", user_id = rival.id, challenger_name = rival.name, challenger_img = rival.imgSrc, coins = c.bet, current_coins = rival.balance, transit_coins = Transit(rival.id), action = Acts((6, null)) }));
             }
+            var known = Friends(id).Select(p => p.id).ToList();
+            foreach (var c in Challenges.Where(c => c.state == "done" && known.Contains(c.challenger) && known.Contains(c.challenged)).OrderByDescending(c => c.id))
+                feed.Add(Card("recent_challenge", new Info { challenger_name = Find(c.challenger).name, challenger_img = Find(c.challenger).imgSrc, challenged_name = Find(c.challenged).name, challenged_img = Find(c.challenged).imgSrc, bet = c.bet, life_time = LifeTime(c.at), challenge_info = Info(c), action = Acts() }));
             foreach (var other in Players.Where(p => p.id != id).OrderByDescending(p => p.balance).Take(3))
                 feed.Add(Card("friend_suggestion", new Info { title = "Challenge " + other.name, description = other.balance + " coins", challenger_name = other.name, challenger_img = other.imgSrc, challenge_coins = other.balance, transit_coins = Transit(other.id), user_id = other.id, action = Acts((6, null)) }));
             var invited = Invites.Where(i => i.player_referrer_id == id && !Players.Any(p => p.facebookId == i.friend_facebook_id)).Select(i => i.friend_facebook_id).Distinct().ToList();
