@@ -47,9 +47,9 @@ TextMeshProUGUI timelife;
             timelife.text = Mathf.RoundToInt(timerHoras).ToString("00") + ":" + Mathf.RoundToInt(timerMinutes).ToString("00") + ":" + Mathf.RoundToInt(timerSeconds).ToString("00");
         }
         timerMinutes--;
-        // Starting from 00:00:30 this stops at 00:00:00, because minutes drop to -1 and hours then
-        // to -1 without anything else being written to the text.
-        if (timerMinutes > 0)
+        // At a minute boundary the seconds start again from 59, and at an hour boundary the minutes
+        // and seconds do; once minutes and hours drop below zero the text stays at 00:00:00.
+        if (timerMinutes >= 0)
         {
             timerSeconds = 59;
             timelife.text = Mathf.RoundToInt(timerHoras).ToString("00") + ":" + Mathf.RoundToInt(timerMinutes).ToString("00") + ":" + Mathf.RoundToInt(timerSeconds).ToString("00");
@@ -58,9 +58,10 @@ TextMeshProUGUI timelife;
         else
         {
             timerHoras--;
-            if (timerHoras > 0)
+            if (timerHoras >= 0)
             {
                 timerMinutes = 59;
+                timerSeconds = 59;
                 timelife.text = Mathf.RoundToInt(timerHoras).ToString("00") + ":" + Mathf.RoundToInt(timerMinutes).ToString("00") + ":" + Mathf.RoundToInt(timerSeconds).ToString("00");
                 StartCoroutine(Counter());
             }

@@ -57,7 +57,7 @@ public class LocalisationTests : GameTest
     {
         Launch();
         Assert.True(RunUntilScene("Main"));
-        Application.systemLanguage = SystemLanguage.Spanish;
+        Application.systemLanguage = SystemLanguage.French;
         try
         {
             LocalizeProForThisScene texts = null;
@@ -71,14 +71,57 @@ public class LocalisationTests : GameTest
             });
             Engine.Frame();
             var text = texts.arrayTextsToChange[0].GetComponent<TMPro.TextMeshProUGUI>();
-            Assert.Equal("Noticias", text.text);
-            Assert.Equal("SP", PersistentUserData.LoadUserData().language);
+            Assert.Equal("Actualités", text.text);
+            Assert.Equal("FR", PersistentUserData.LoadUserData().language);
 
             texts.ChangeLanguage("EN");
             Assert.Equal("Feed", text.text);
             Assert.Equal("EN", PersistentUserData.LoadUserData().language);
         }
         finally { Application.systemLanguage = SystemLanguage.English; }
+    }
+}
+
+public class ScenePartTests : GameTest
+{
+    [Fact]
+    public void ALifeTimeCountsDownAcrossAnHourAndAMinuteToZero()
+    {
+        var label = new GameObject("life_time").AddComponent<TMPro.TextMeshProUGUI>();
+        label.gameObject.AddComponent<TimeCounter>();
+        label.text = "01:00:01";
+        Engine.FrameLength = 0.5f;
+        try
+        {
+            Engine.Run(1.5f);
+            Assert.Equal("00:59:59", label.text);
+            Engine.Run(59);
+            Assert.Equal("00:58:59", label.text);
+            Engine.Run(3600);
+            Assert.Equal("00:00:00", label.text);
+        }
+        finally { Engine.FrameLength = 1f / 30f; }
+    }
+
+    [Fact]
+    public void APickedPngIsShownOnAQuadWithItsAspectForFiveSeconds()
+    {
+        new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+        var picker = new GameObject("Picker").AddComponent<PickImage>();
+        picker.PickImageMy(512);
+        Assert.Null(GameObject.Find("Quad"));
+
+        NativeGallery.PickedPath = System.IO.Path.Combine(dataPath, "photo.png");
+        System.IO.File.WriteAllBytes(NativeGallery.PickedPath, new Texture2D(800, 600).EncodeToPNG());
+        try { picker.PickImageMy(512); }
+        finally { NativeGallery.PickedPath = null; }
+        var quad = GameObject.Find("Quad");
+        Assert.Equal(new Vector3(1, 0.75f, 1), quad.transform.localScale);
+        Assert.Equal("photo", quad.GetComponent<Renderer>().material.mainTexture.name);
+        Engine.Run(4.5f);
+        Assert.True(quad);
+        Engine.Run(1);
+        Assert.False(quad);
     }
 }
 

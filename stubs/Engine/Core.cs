@@ -135,7 +135,8 @@ namespace UnityEngine
         public static GameObject CreatePrimitive(PrimitiveType type)
         {
             var go = new GameObject(type.ToString());
-            go.AddComponent<MeshRenderer>();
+            // A primitive has the default material, which has a shader.
+            go.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Standard"));
             return go;
         }
     }

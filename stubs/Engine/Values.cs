@@ -68,7 +68,20 @@ namespace UnityEngine
         public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
         public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Mathf.Clamp01(t);
-        public static Vector3 Slerp(Vector3 a, Vector3 b, float t) => Lerp(a, b, t);
+        /// <summary>Turns the direction of a towards b by the fraction t of the angle between them, and interpolates the length.</summary>
+        public static Vector3 Slerp(Vector3 a, Vector3 b, float t)
+        {
+            t = Mathf.Clamp01(t);
+            float la = a.magnitude, lb = b.magnitude;
+            if (la < 1e-5f || lb < 1e-5f) return Lerp(a, b, t);
+            Vector3 na = a / la, nb = b / lb;
+            float dot = Mathf.Clamp(Dot(na, nb), -1, 1);
+            var side = nb - na * dot;
+            // Opposite directions turn about any axis at right angles to them.
+            if (side.magnitude < 1e-5f) side = dot > 0 ? zero : Cross(na, Math.Abs(na.x) < 0.9f ? right : up);
+            float angle = (float)Math.Acos(dot) * t;
+            return (na * (float)Math.Cos(angle) + side.normalized * (float)Math.Sin(angle)) * (la + (lb - la) * t);
+        }
         public static Vector3 MoveTowards(Vector3 a, Vector3 b, float d) { var v = b - a; return v.magnitude <= d ? b : a + v.normalized * d; }
         public override string ToString() => $"({x:F1}, {y:F1}, {z:F1})";
     }

@@ -52,6 +52,8 @@ public class iTween : MonoBehaviour
         tweens.Add(args);
     }
 
+    static float Shortest(float from, float to) => ((to - from) % 360 + 540) % 360 - 180;
+
     static float Number(Hashtable h, string key, float fallback) => h.ContainsKey(key) ? Convert.ToSingle(h[key]) : fallback;
 
     void Update()
@@ -91,6 +93,8 @@ public class iTween : MonoBehaviour
         var target = new Vector3(args.ContainsKey("x") ? Number(args, "x", 0) : baseV.x, args.ContainsKey("y") ? Number(args, "y", 0) : baseV.y, args.ContainsKey("z") ? Number(args, "z", 0) : baseV.z);
         if (relative && args.ContainsKey(key)) target = v;
         to3 = kind == "moveby" ? from3 + target : kind == "rotateby" ? from3 + target * 360 : target;
+        // RotateTo turns each angle the shortest way round.
+        if (kind == "rotate") to3 = from3 + new Vector3(Shortest(from3.x, to3.x), Shortest(from3.y, to3.y), Shortest(from3.z, to3.z));
     }
 
     void Apply(float e, float t)
