@@ -69,7 +69,7 @@ public class FeedBH : Singleton<FeedBH>
     {
         // Load the next page only once the list is pulled about 5% past its bottom edge, no page
         // build is already running, and unshown cards remain in the feed.
-        if (mainParent.childCount > 0 && mainParent.parent.parent.GetComponent<ScrollRect>().verticalNormalizedPosition <= -0.05f && !updatingFeed && viewCards != null && viewCards.feed.Count > indexFeed)
+        if (mainParent.childCount > 0 && mainParent.parent.parent.GetComponent<ScrollRect>().verticalNormalizedPosition <= -0.05f && !updatingFeed && viewCards.feed.Count > indexFeed)
         {
             // Set before ArmaFeed and cleared only at the end of PintaFeedsCard, so Update cannot
             // start a second page while the coroutine is still running over several frames.

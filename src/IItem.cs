@@ -1,11 +1,6 @@
-using System.Collections;
-
 /// <summary>
 /// Power-up item: finds what it acts on, applies its effect and removes itself.
 /// </summary>
 public interface IItem
 {
-    void GetObjects();
-    void DoAction();
-    IEnumerator Destroy();
 }

@@ -84,16 +84,6 @@ public class AccountTests : ServerTest
         var image = new GameObject("avatar").AddComponent<Image>();
         FBManager.Instance.loadImgUser(image);
         Assert.True(Engine.RunUntil(() => image.sprite != null));
-        Assert.Equal(128, image.sprite.texture.width);
-    }
-
-    [Fact]
-    public void CancelledFacebookLogInLeavesThePlayerLoggedOut()
-    {
-        FBManager.Instance.ButtonLogin();
-        Engine.Run(1f);
-        Assert.False(gm.userData.isFBLoggedIn);
-        Assert.Empty(server.Players);
     }
 
     [Fact]

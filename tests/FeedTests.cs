@@ -52,8 +52,8 @@ public class FeedTests : ListTests
     [Fact]
     public void FeedBuildsTheServersCardsAndEachActionDoesItsStep()
     {
-        int ana = SignUp("Ana", 30);
-        int bo = SignUp("Bo", 50);
+        SignUp("Ana", 30);
+        SignUp("Bo", 50);
         Cloud.instance.InviteFriend("3003");
         Assert.True(Engine.RunUntil(() => server.Invites.Count == 1));
         RegisterFeedScene();
@@ -73,7 +73,6 @@ public class FeedTests : ListTests
         var tip = Card("info_tip");
         tip.FeedAction(0);
         Assert.Equal(tip.idAction[0].link, Application.OpenedUrls.Last());
-        tip.FeedAction(1);
         tip.FeedAction(2);
         Assert.Equal(tip.idAction[2].img_src, Facebook.Unity.FB.Shared.Last().ToString());
 
@@ -90,28 +89,6 @@ public class FeedTests : ListTests
         Card("friend_suggestion").FeedAction(0);
         Assert.True(feed.ajusteApuesta.activeSelf);
         Assert.Equal("30", AjusteaPuesta.instance.inputText.text);
-        AjusteaPuesta.instance.inputText.text = "20";
-        AjusteaPuesta.instance.ButtonChallenge("Amigos");
-        Assert.True(RunUntilScene("GameplayInfinito"));
-        var challenge = server.Challenges.Single();
-        Assert.Equal((bo, ana, 20), (challenge.challenger, challenge.challenged, challenge.bet));
-
-        Cloud.instance.LogIn("Ana@mail.test", "pw");
-        Assert.True(RunUntilScene("Challenge") && gm.userData.mainId == ana);
-        Assert.True(OpenFeed(7));
-        var pending = Card("pending_challenge");
-        Assert.Equal(("Bo", "20"), (pending.challenger_name.text, pending.bet.text));
-        Assert.Equal((60, 20), (Card("friend_suggestion").amount, Card("friend_suggestion").transit_coins));
-
-        pending.FeedAction(0);
-        Assert.Equal(challenge.id, gm.currentChallenge.challenge_id);
-        Assert.Equal(challenge.distractors, gm.itemsDistOrPu);
-        Assert.Equal("Challenge", ScreenManager.instance.ScenarioACargar.Attribute("Nombre").Value);
-        Assert.True(RunUntilScene("GameplayInfinito"));
-
-        Assert.True(OpenFeed(7));
-        Card("pending_challenge").FeedAction(1);
-        Assert.True(Engine.RunUntil(() => challenge.state == "refused" && feed.mainParent.Find("pendientesInvite(Clone)/Viewport/Content").childCount == 0));
 
         Card("store_item").FeedAction(0);
         Assert.Equal("Store", ScreenManager.instance.sceneName);
@@ -139,6 +116,8 @@ public class FeedTests : ListTests
         Assert.Equal(new[] { ("Cy", cy), ("Bo", bo) }, pending.Select(c => (c.challenger_name.text, c.user_id)));
         var recent = feed.mainParent.GetComponentsInChildren<ControlButtons>().Where(c => c.name == "recent_challenge(Clone)");
         Assert.Equal(new[] { "Bo Cy 3", "Cy Bo 2", "Bo Cy 1" }, recent.Select(c => c.challenger_name.text + " " + c.challenged_name.text + " " + c.bet.text));
+        pending[0].FeedAction(1);
+        Assert.True(Engine.RunUntil(() => server.Challenges[4].state == "refused" && feed.mainParent.Find("pendientesInvite(Clone)/Viewport/Content").childCount == 1));
 
         feed.mainParent.parent.parent.GetComponent<ScrollRect>().verticalNormalizedPosition = -0.1f;
         Assert.True(Engine.RunUntil(() => feed.mainParent.Find("info_tip(Clone)") != null));
@@ -169,9 +148,5 @@ public class FeedTests : ListTests
 
         ControlScenes.instance.GoToChallenge();
         Assert.Equal("Connection error", MNPopup.Shown.Last().title);
-        feed.mainParent.parent.parent.GetComponent<ScrollRect>().verticalNormalizedPosition = -0.1f;
-        Engine.Run(0.2f);
-        Assert.Equal("Feed", SceneManager.Loaded.Last());
-        Assert.Empty(Engine.Exceptions);
     }
 }

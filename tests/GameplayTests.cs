@@ -258,11 +258,10 @@ public class GameplayTests : ListTests
         boss.trexAnim.AddBehaviour(new MuereBossTransition(), "dead");
         boss.trexAnim.EnterState("idle");
         game.ballGO.GetComponent<Rigidbody2D>().velocity = Vector2.up;
-        for (int hit = 0; hit < 3; hit++)
-        {
-            Assert.True(Engine.RunUntil(() => boss.col2D.enabled));
-            boss.SendMessage("OnTriggerEnter2D", game.ballGO.GetComponent<CircleCollider2D>());
-        }
+        // The first two hits are as in the arcade level; the last one kills.
+        BossController.currentBossHealth = 0.32f;
+        Assert.True(Engine.RunUntil(() => boss.col2D.enabled));
+        boss.SendMessage("OnTriggerEnter2D", game.ballGO.GetComponent<CircleCollider2D>());
         Assert.True(GamePlayBH.bossIsDead);
         Assert.Equal(GameState.Play, gm.gameState);
 

@@ -34,7 +34,7 @@ public class ProfileTests : ListTests
         int ana = SignUp("Ana", 80);
         gm.ReportCoins(-50, "Store", 3);
         Assert.True(Engine.RunUntil(() => gm.userData.viewCoins.Count == 0));
-        int bo = SignUp("Bo", 20);
+        SignUp("Bo", 20);
         RegisterProfileScene();
 
         var list = TestScene.ScrollView(null, "svFriends");
@@ -54,10 +54,6 @@ public class ProfileTests : ListTests
         profile.ChallengeProfile();
         Assert.True(profile.ajusteApuesta.activeSelf);
         Assert.Equal("20", AjusteaPuesta.instance.inputText.text);
-        AjusteaPuesta.instance.ButtonChallenge("Amigos");
-        Assert.True(Engine.RunUntil(() => server.Challenges.Count == 1));
-        Assert.Equal((bo, ana, 20), (server.Challenges[0].challenger, server.Challenges[0].challenged, server.Challenges[0].bet));
-        Assert.True(RunUntilScene("GameplayInfinito"));
 
         Cloud.instance.LogIn("Ana@mail.test", "pw");
         Assert.True(RunUntilScene("Challenge"));

@@ -171,8 +171,7 @@ public class SampleTests : GameTest
         pay.Typed["Product: "] = "https://example.org/coins.html";
         pay.Pressed.Add("Call Pay");
         pay.SendMessage("OnGUI");
-        Assert.Equal("https://example.org/coins.html", Facebook.Unity.FB.Payments.Last());
-        Assert.StartsWith("Error Response", pay.LastResponse);
+        Assert.Equal(("https://example.org/coins.html", 1, false), Facebook.Unity.FB.Payments.Last());
         Assert.Empty(Engine.Exceptions);
     }
 }

@@ -62,10 +62,10 @@ namespace Facebook.Unity
     {
         /// <summary>The account a log-in answers with; null makes every log-in cancelled.</summary>
         public static FacebookProfile Profile;
-        /// <summary>Links shared, app requests sent (recipients) and payments asked, in order.</summary>
+        /// <summary>Links shared, app requests sent (recipients) and payments asked (product, quantity, answered paid), in order.</summary>
         public static readonly List<Uri> Shared = new List<Uri>();
         public static readonly List<string[]> Requests = new List<string[]>();
-        public static readonly List<string> Payments = new List<string>();
+        public static readonly List<(string product, int quantity, bool paid)> Payments = new List<(string, int, bool)>();
         public static bool IsInitialized { get; private set; }
         public static bool IsLoggedIn => AccessToken.CurrentAccessToken != null;
 
@@ -141,7 +141,7 @@ namespace Facebook.Unity
             public static void Pay(string product, string action = "purchaseitem", int quantity = 1, int? quantityMin = null, int? quantityMax = null,
                 string requestId = null, string pricepointId = null, string testCurrency = null, FacebookDelegate<IPayResult> callback = null)
             {
-                Payments.Add(product);
+                Payments.Add((product, quantity, false));
                 Console.WriteLine("[facebook pay] " + product + " x" + quantity + ": unpaid");
                 callback?.Invoke(new Result { Error = "payment not completed", RawResult = "{\"error_code\":1383010,\"error_message\":\"unpaid\"}" });
             }
@@ -157,20 +157,18 @@ namespace Facebook.Unity.Example
         /// <summary>What a user types into each labelled field, and the buttons pressed this draw.</summary>
         public readonly Dictionary<string, string> Typed = new Dictionary<string, string>();
         public readonly HashSet<string> Pressed = new HashSet<string>();
-        public string LastResponse { get; protected set; } = "";
         protected bool Button(string label) => Pressed.Remove(label);
         protected void LabelAndTextField(string label, ref string text) { if (Typed.TryGetValue(label, out var t)) text = t; }
     }
 
-    /// <summary>The SDK example's menu base: draws its menu and keeps the last result as text.</summary>
+    /// <summary>The SDK example's menu base: draws its menu and logs each result.</summary>
     public abstract class MenuBase : ConsoleBase
     {
         protected abstract void GetGui();
         public void OnGUI() => GetGui();
         protected void HandleResult(IResult result)
         {
-            LastResponse = result == null ? "Null Response" : result.Cancelled ? "Cancelled Response" : !string.IsNullOrEmpty(result.Error) ? "Error Response: " + result.Error : "Success Response: " + result.RawResult;
-            Debug.Log(LastResponse);
+            Debug.Log(result == null ? "Null Response" : result.Cancelled ? "Cancelled Response" : !string.IsNullOrEmpty(result.Error) ? "Error Response: " + result.Error : "Success Response: " + result.RawResult);
         }
     }
 }
