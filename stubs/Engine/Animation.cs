@@ -38,15 +38,10 @@ namespace UnityEngine
         }
 
         public void SetTrigger(string name) => parameters[name] = true;
-        public void ResetTrigger(string name) => parameters.Remove(name);
         public void SetBool(string name, bool value) => parameters[name] = value;
         public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && v is bool b && b;
-        public void SetFloat(string name, float value) => parameters[name] = value;
-        public float GetFloat(string name) => parameters.TryGetValue(name, out var v) && v is float f ? f : 0;
-        public void SetInteger(string name, int value) => parameters[name] = value;
         public void Rebind() { parameters.Clear(); state = new AnimatorStateInfo { stateName = "New State" }; }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => state;
-        public void Play(string stateName) => EnterState(stateName);
 
         /// <summary>Attaches a behaviour to a state, or with no state to every state, as the controller asset would.</summary>
         public void AddBehaviour(StateMachineBehaviour behaviour, string state = null) => behaviours.Add((behaviour, state));

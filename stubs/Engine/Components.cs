@@ -30,7 +30,6 @@ namespace UnityEngine
     {
         public Texture mainTexture { get; set; }
         public Shader shader { get; set; }
-        public Color color { get; set; } = Color.white;
         public Material() { }
         public Material(Shader shader) { this.shader = shader; }
     }
@@ -45,7 +44,6 @@ namespace UnityEngine
     {
         byte[] encoded;
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
-        public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
         public bool LoadImage(byte[] data)
         {
             if (data == null || data.Length < 24) return false;
@@ -54,23 +52,12 @@ namespace UnityEngine
                 width = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];
                 height = (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23];
             }
-            else if (data[0] == 0xFF && data[1] == 0xD8)
-            {
-                for (int i = 2; i + 8 < data.Length;)
-                {
-                    if (data[i] != 0xFF) { i++; continue; }
-                    int marker = data[i + 1], len = (data[i + 2] << 8) | data[i + 3];
-                    if (marker >= 0xC0 && marker <= 0xC3) { height = (data[i + 5] << 8) | data[i + 6]; width = (data[i + 7] << 8) | data[i + 8]; break; }
-                    i += 2 + len;
-                }
-            }
             else return false;
             encoded = data;
             return true;
         }
         public byte[] EncodeToPNG() => encoded ?? BlankPng(width, height);
         public byte[] EncodeToJPG() => EncodeToPNG();
-        public void Apply() { }
 
         static byte[] BlankPng(int w, int h)
         {
@@ -97,7 +84,6 @@ namespace UnityEngine
             s.Write(BE(data.Length)); s.Write(td); s.Write(BE((int)Crc(td)));
         }
     }
-    public enum TextureFormat { RGBA32 = 4, RGB24 = 3, ARGB32 = 5 }
 
     public class Sprite : Object
     {
@@ -106,22 +92,20 @@ namespace UnityEngine
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, rect = rect, name = texture?.name ?? "" };
     }
     public class Font : Object { public Material material { get; set; } = new Material(); }
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-    public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
+    public enum TextAnchor { MiddleCenter }
+    public enum PrimitiveType { Quad }
 
     public class Renderer : Component
     {
         public bool enabled { get; set; } = true;
         public Material material { get; set; } = new Material();
         public Material sharedMaterial { get => material; set => material = value; }
-        public int sortingOrder { get; set; }
     }
     public class MeshRenderer : Renderer { }
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
         public bool flipY { get; set; }
     }
     [RequireComponent(typeof(MeshRenderer))]
@@ -143,24 +127,18 @@ namespace UnityEngine
         public float gravityScale { get; set; } = 1;
         public float drag { get; set; }
         public float mass { get; set; } = 1;
-        public float angularVelocity { get; set; }
         public bool isKinematic { get; set; }
         public bool simulated { get; set; } = true;
         public bool freezeRotation { get; set; }
         public RigidbodyConstraints2D constraints { get; set; }
-        public void AddForce(Vector2 force) => AddForce(force, ForceMode2D.Force);
         public void AddForce(Vector2 force, ForceMode2D mode) => velocity += mode == ForceMode2D.Impulse ? force / mass : force * Time.fixedDeltaTime / mass;
     }
-    public class PhysicsMaterial2D : Object { public float bounciness { get; set; } public float friction { get; set; } }
+    public class PhysicsMaterial2D : Object { }
     public class Collider2D : Behaviour
     {
-        public bool isTrigger { get; set; }
-        public PhysicsMaterial2D sharedMaterial { get; set; }
-        public Rigidbody2D attachedRigidbody => GetComponent<Rigidbody2D>();
     }
-    public class CircleCollider2D : Collider2D { public float radius { get; set; } = 0.5f; }
-    public class BoxCollider2D : Collider2D { public Vector2 size { get; set; } = Vector2.one; public Vector2 offset { get; set; } }
-    public class PolygonCollider2D : Collider2D { }
+    public class CircleCollider2D : Collider2D { }
+    public class BoxCollider2D : Collider2D { }
     /// <summary>A contact, built by whoever delivers the collision callback.</summary>
     public class Collision2D
     {
@@ -168,14 +146,12 @@ namespace UnityEngine
         public Collider2D collider { get; }
         public GameObject gameObject => collider.gameObject;
         public Transform transform => collider.transform;
-        public Rigidbody2D rigidbody => collider.GetComponent<Rigidbody2D>();
     }
 
     public class ParticleSystem : Component
     {
         public bool isPlaying { get; private set; }
         public void Play() => isPlaying = true;
-        public void Play(bool withChildren) => Play();
         public void Stop() => isPlaying = false;
         public void Simulate(float t, bool withChildren, bool restart) { }
     }
@@ -200,7 +176,6 @@ namespace UnityEngine
     public static class GUILayout
     {
         public static void Space(float pixels) { }
-        public static void Label(string text, params object[] options) { }
     }
 
     public class TextAsset : Object
@@ -218,13 +193,11 @@ namespace UnityEngine
             var file = Directory.Exists(dir) ? Directory.GetFiles(dir, path + ".*").FirstOrDefault() : null;
             return file == null ? null : new TextAsset(File.ReadAllText(file)) { name = path };
         }
-        public static T Load<T>(string path) where T : Object => Load(path) as T;
     }
 
     public static class Caching
     {
         public static bool ready => true;
-        public static bool ClearCache() => true;
     }
 
     /// <summary>Character bundles: the art is not available, so each asset asked for is a blank placeholder of that name

@@ -36,7 +36,6 @@ namespace UnityEngine
             ReadObject(doc.RootElement, obj);
             return obj;
         }
-        public static void FromJsonOverwrite(string json, object target) => ReadObject(JsonDocument.Parse(json).RootElement, target);
 
         static IEnumerable<FieldInfo> Fields(Type type)
         {

@@ -9,26 +9,17 @@ namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode { Single, Additive }
 
-    public struct Scene
-    {
-        public string name { get; internal set; }
-        public bool IsValid() => name != null;
-    }
-
     public static class SceneManager
     {
         static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>();
         static readonly List<(string name, LoadSceneMode mode, AsyncOperation op)> pending = new List<(string, LoadSceneMode, AsyncOperation)>();
-        static Scene active;
         /// <summary>Every scene loaded, in order.</summary>
         public static readonly List<string> Loaded = new List<string>();
-        public static event Action<Scene, LoadSceneMode> sceneLoaded;
 
         /// <summary>Sets what a scene holds when it loads.</summary>
         public static void Register(string sceneName, Action build) => builders[sceneName] = build;
 
         public static void LoadScene(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
-        public static void LoadScene(string sceneName, LoadSceneMode mode) => LoadSceneAsync(sceneName, mode);
         public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
@@ -36,7 +27,6 @@ namespace UnityEngine.SceneManagement
             pending.Add((sceneName, mode, op));
             return op;
         }
-        public static Scene GetActiveScene() => active;
 
         internal static void ProcessLoads()
         {
@@ -47,14 +37,11 @@ namespace UnityEngine.SceneManagement
                     foreach (var g in Engine.LiveObjects().Where(g => g.transform.parent == null && !g.persistent && !g.asset)) Engine.DestroyNow(g);
                 Console.WriteLine("[scene] " + load.name + (load.mode == LoadSceneMode.Additive ? " (additive)" : ""));
                 Loaded.Add(load.name);
-                var scene = new Scene { name = load.name };
-                if (load.mode == LoadSceneMode.Single) active = scene;
                 if (builders.TryGetValue(load.name, out var build)) Engine.Build(build);
                 load.op.isDone = true;
-                sceneLoaded?.Invoke(scene, load.mode);
             }
         }
 
-        internal static void Reset() { pending.Clear(); Loaded.Clear(); builders.Clear(); active = default; }
+        internal static void Reset() { pending.Clear(); Loaded.Clear(); builders.Clear(); }
     }
 }

@@ -1,25 +1,15 @@
 // Stand-in for Unity UI, its events and TextMesh Pro: components that keep the values the game sets
-// (text, sprite, colour, slider value, scroll position); a button's click runs its listeners.
+// (text, sprite, colour, slider value, scroll position) and a button's click listeners.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
     public class UnityEvent
     {
         readonly List<UnityAction> calls = new List<UnityAction>();
         public void AddListener(UnityAction call) => calls.Add(call);
-        public void RemoveListener(UnityAction call) => calls.Remove(call);
-        public void RemoveAllListeners() => calls.Clear();
-        public void Invoke() { foreach (var c in calls.ToArray()) c(); }
-    }
-    public class UnityEvent<T0>
-    {
-        readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
-        public void AddListener(UnityAction<T0> call) => calls.Add(call);
-        public void Invoke(T0 arg) { foreach (var c in calls.ToArray()) c(arg); }
     }
 }
 
@@ -28,7 +18,6 @@ namespace UnityEngine.EventSystems
     public class PointerEventData
     {
         public Vector2 delta { get; set; }
-        public Vector2 position { get; set; }
     }
     public interface IBeginDragHandler { void OnBeginDrag(PointerEventData eventData); }
     public interface IDragHandler { void OnDrag(PointerEventData eventData); }
@@ -40,16 +29,13 @@ namespace UnityEngine.UI
     public class Graphic : Behaviour
     {
         public virtual Color color { get; set; } = Color.white;
-        public RectTransform rectTransform => transform as RectTransform;
     }
     public class Image : Graphic
     {
         public Sprite sprite { get; set; }
         public float fillAmount { get; set; } = 1;
-        public bool preserveAspect { get; set; }
     }
-    public class RawImage : Graphic { public Texture texture { get; set; } }
-    public class Text : Graphic { public string text { get; set; } = ""; }
+    public class Text : Graphic { }
     public class Selectable : Behaviour { public bool interactable { get; set; } = true; }
     public class Button : Selectable
     {
@@ -74,8 +60,6 @@ namespace UnityEngine.UI
         public float horizontalNormalizedPosition { get; set; }
         public Vector2 velocity { get; set; }
         public RectTransform content { get; set; }
-        public bool horizontal { get; set; } = true;
-        public bool vertical { get; set; } = true;
     }
 }
 
@@ -99,7 +83,5 @@ namespace TMPro
     public class TMP_InputField : UnityEngine.UI.Selectable
     {
         public string text { get; set; } = "";
-        public TMP_InputField.OnChangeEvent onValueChanged { get; } = new OnChangeEvent();
-        public class OnChangeEvent : UnityEngine.Events.UnityEvent<string> { }
     }
 }

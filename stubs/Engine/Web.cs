@@ -26,7 +26,6 @@ namespace UnityEngine
         long status;
 
         public WWW(string url) : this(url, null, null) { }
-        public WWW(string url, byte[] postData) : this(url, postData, new Dictionary<string, string>()) { }
         public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
@@ -114,7 +113,6 @@ namespace UnityEngine.Networking
         WWW www;
         UnityWebRequest(string url, WWWForm form) { this.url = url; this.form = form; }
         public static UnityWebRequest Post(string uri, WWWForm formData) => new UnityWebRequest(uri, formData);
-        public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, null);
         public bool chunkedTransfer { get; set; } = true;
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
@@ -124,10 +122,6 @@ namespace UnityEngine.Networking
         }
         public string error => www?.error;
         public long responseCode => www?.responseCode ?? 0;
-        public bool isDone => www != null && www.isDone;
-        public bool isNetworkError => error != null && responseCode == 0;
-        public bool isHttpError => responseCode >= 400;
-        public string text => www?.text;
         public void Dispose() { }
     }
 }

@@ -8,7 +8,7 @@ using UnityEngine;
 
 public class iTween : MonoBehaviour
 {
-    public enum EaseType { easeInQuad, easeOutQuad, easeInOutQuad, easeInCubic, easeOutCubic, easeInOutCubic, linear, spring, easeInBack, easeOutBack, easeOutBounce, easeInElastic, easeOutElastic, punch }
+    public enum EaseType { easeInOutQuad, linear, easeOutElastic }
     public enum LoopType { none, loop, pingPong }
 
     /// <summary>The arguments of every running tween.</summary>
@@ -122,8 +122,6 @@ public class iTween : MonoBehaviour
         switch (args.ContainsKey("easetype") ? args["easetype"].ToString() : "easeOutExpo")
         {
             case "linear": return t;
-            case "easeInQuad": return t * t;
-            case "easeOutQuad": return -t * (t - 2);
             case "easeInOutQuad": return t < 0.5f ? 2 * t * t : -1 + (4 - 2 * t) * t;
             case "easeOutElastic": return t >= 1 ? 1 : Mathf.Pow(2, -10 * t) * Mathf.Sin((t - 0.075f) * (2 * Mathf.PI) / 0.3f) + 1;
             default: return t >= 1 ? 1 : 1 - Mathf.Pow(2, -10 * t);
