@@ -458,14 +458,13 @@ public class GameServer : IDisposable
                 if (rival == null) continue;
                 var myScore = c.challenger == id ? c.challengerScore : c.challengedScore;
                 var rivalScore = c.challenger == id ? c.challengedScore : c.challengerScore;
-                var challenge = new Info { challenger_name = challenger.name, challenger_img = challenger.imgSrc, bet = c.bet, life_time = LifeTime(c.at), challenge_info = Info(c), user_id = challenger.id, current_coins = challenger.balance, transit_coins = Transit(challenger.id), action = Acts((7, null), (8, null)) };
-                if (c.state == "open" && c.challenged == id && myScore == null && c.secret)
-                    feed.Add(Card("secret_challenge", challenge));
-                else if (c.state == "open" && c.challenged == id && myScore == null)
+                if (c.state == "open" && c.challenged == id && myScore == null)
                 {
+                    var challenge = new Info { challenger_name = challenger.name, challenger_img = challenger.imgSrc, bet = c.bet, life_time = LifeTime(c.at), challenge_info = Info(c), user_id = challenger.id, current_coins = challenger.balance, transit_coins = Transit(challenger.id), action = Acts((7, null), (8, null)) };
                     // Every pending challenge goes in one entry, which the game shows in one horizontal list.
-                    if (pending == null) feed.Add(pending = Card("pending_challenge"));
-                    pending.info.Add(challenge);
+                    if (c.secret) feed.Add(Card("secret_challenge", challenge));
+                    else if (pending == null) feed.Add(pending = Card("pending_challenge", challenge));
+                    else pending.info.Add(challenge);
                 }
                 else if (c.state == "open" && myScore != null && rivalScore == null)
                     feed.Add(Card("wait_challenge_answer", new Info { title = "Waiting for " + rival.name, description = "Your score: " + myScore, challenged_name = rival.name, challenged_img = rival.imgSrc, life_time = LifeTime(c.at), action = Acts() }));
@@ -480,7 +479,10 @@ public class GameServer : IDisposable
             }
             var known = Friends(id).Select(p => p.id).ToList();
             foreach (var c in Challenges.Where(c => c.state == "done" && known.Contains(c.challenger) && known.Contains(c.challenged)).OrderByDescending(c => c.id))
-                feed.Add(Card("recent_challenge", new Info { challenger_name = Find(c.challenger).name, challenger_img = Find(c.challenger).imgSrc, challenged_name = Find(c.challenged).name, challenged_img = Find(c.challenged).imgSrc, bet = c.bet, life_time = LifeTime(c.at), challenge_info = Info(c), action = Acts() }));
+            {
+                Player challenger = Find(c.challenger), challenged = Find(c.challenged);
+                feed.Add(Card("recent_challenge", new Info { challenger_name = challenger.name, challenger_img = challenger.imgSrc, challenged_name = challenged.name, challenged_img = challenged.imgSrc, bet = c.bet, life_time = LifeTime(c.at), challenge_info = Info(c), action = Acts() }));
+            }
             foreach (var other in Players.Where(p => p.id != id).OrderByDescending(p => p.balance).Take(3))
                 feed.Add(Card("friend_suggestion", new Info { title = "Challenge " + other.name, description = other.balance + " coins", challenger_name = other.name, challenger_img = other.imgSrc, challenge_coins = other.balance, transit_coins = Transit(other.id), user_id = other.id, action = Acts((6, null)) }));
             var invited = Invites.Where(i => i.player_referrer_id == id && !Players.Any(p => p.facebookId == i.friend_facebook_id)).Select(i => i.friend_facebook_id).Distinct().ToList();
