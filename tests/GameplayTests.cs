@@ -57,6 +57,28 @@ public class GameplayTests : ListTests
     }
 
     [Fact]
+    public void ALostRunGoesOnWithOneLifeAfterTheEndScreensRewardedVideo()
+    {
+        SignUp("Ana", 10);
+        GameplayScene.Register();
+        ControlScenes.instance.GoToInfinito();
+        Assert.True(RunUntilScene("GameplayInfinito"));
+        GameplayScene.PlayAndLoseAllLives(1);
+        Assert.True(Ended(game.cvOver));
+
+        int shown = UnityEngine.Advertisements.Advertisement.Shown.Count;
+        game.m_Button.onClick.Invoke();
+        Assert.True(Engine.RunUntil(() => gm.gameState == GameState.Play && !game.cvOver.activeSelf));
+        Assert.Equal("rewardedVideo", UnityEngine.Advertisements.Advertisement.Shown.Skip(shown).Single());
+        Assert.Equal(1, game.lives);
+        GameplayScene.CountDown();
+        GameplayScene.BallOnFloor();
+        Assert.Equal(GameState.Over, gm.gameState);
+        Assert.True(Ended(game.cvOver));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
     public void AnArcadeLevelKeepsPlayingPastItsLivesAndIsWonByBeatingTheBossThenSharedOnContinue()
     {
         SignUp("Ana", 10);

@@ -1,5 +1,5 @@
 // Stand-in for Unity UI, its events and TextMesh Pro: components that keep the values the game sets
-// (text, sprite, colour, slider value, scroll position) and a button's click listeners.
+// (text, sprite, colour, slider value, scroll position); a button's click runs its listeners.
 using System;
 using System.Collections.Generic;
 
@@ -10,6 +10,7 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> calls = new List<UnityAction>();
         public void AddListener(UnityAction call) => calls.Add(call);
+        public void Invoke() { foreach (var c in calls.ToArray()) c(); }
     }
 }
 
