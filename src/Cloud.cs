@@ -454,11 +454,12 @@ public class Cloud : Singleton<Cloud>
             {
                 Debug.Log("Error: " + download.error.ToString());
                 Debug.Log("download: " + download.text.ToString());
-                // Reading the error message depends on the error body being JSON. The pressed flag
-                // is then reset so the challenge button can be used again.
-                ViewError ve = JsonUtility.FromJson<ViewError>(download.text);
+                // The server's message is shown when the error body is JSON, else the error itself.
+                // The pressed flag is reset so the challenge button can be used again.
+                ViewError ve = null;
+                try { ve = JsonUtility.FromJson<ViewError>(download.text); } catch (ArgumentException) { }
                 AjusteaPuesta.instance.pressedChallenge = false;
-                OpenErrorCreateChallenge(ve.message);
+                OpenErrorCreateChallenge(ve != null ? ve.message : download.error);
             }
         }
     }
@@ -823,9 +824,8 @@ public class Cloud : Singleton<Cloud>
         using (WWW download = new WWW(url))
         {
             yield return download;
-            // Body and error are checked separately, so an error reply with a body can both build
-            // the feed and show the no-connection view.
-            if (download.text != null && download.text.Length > 0)
+            // Only a successful reply builds the feed; an error reply shows the no-connection view.
+            if (download.error == null && download.text != null && download.text.Length > 0)
             {
                 print(download.text + "*******************************");
                 ViewCards feeds = JsonUtility.FromJson<ViewCards>(download.text);
@@ -855,7 +855,7 @@ public class Cloud : Singleton<Cloud>
         using (WWW download = new WWW(url + "/" + idUser + "/ranking/worldwide"))
         {
             yield return download;
-            if (download.text != null && download.text.Length > 0)
+            if (download.error == null && download.text != null && download.text.Length > 0)
             {
                 print(download.text + "*******************************");
                 ViewRanking viewRanking = JsonUtility.FromJson<ViewRanking>(download.text);
@@ -879,7 +879,7 @@ public class Cloud : Singleton<Cloud>
         using (WWW download = new WWW(url + "/" + idUser + "/ranking/friends"))
         {
             yield return download;
-            if (download.text != null && download.text.Length > 0)
+            if (download.error == null && download.text != null && download.text.Length > 0)
             {
                 print(download.text + "*******************************");
                 ViewRanking viewRanking = JsonUtility.FromJson<ViewRanking>(download.text);
@@ -901,7 +901,7 @@ public class Cloud : Singleton<Cloud>
         using (WWW download = new WWW(url + "/" + idUser + "/ranking/arcade"))
         {
             yield return download;
-            if (download.text != null && download.text.Length > 0)
+            if (download.error == null && download.text != null && download.text.Length > 0)
             {
                 print(download.text + "*******************************");
                 ViewRanking viewRanking = JsonUtility.FromJson<ViewRanking>(download.text);
@@ -929,7 +929,7 @@ public class Cloud : Singleton<Cloud>
         using (WWW download = new WWW(url + "/" + idUser + "/worldwide"))
         {
             yield return download;
-            if (download.text != null && download.text.Length > 0)
+            if (download.error == null && download.text != null && download.text.Length > 0)
             {
                 print(download.text + "*******************************");
                 ViewRanking viewRanking = JsonUtility.FromJson<ViewRanking>(download.text);
@@ -952,7 +952,7 @@ public class Cloud : Singleton<Cloud>
         using (WWW download = new WWW(url + "/" + idUser + "/friends"))
         {
             yield return download;
-            if (download.text != null && download.text.Length > 0)
+            if (download.error == null && download.text != null && download.text.Length > 0)
             {
                 print(download.text + "*******************************");
                 Friends viewListFriends = JsonUtility.FromJson<Friends>(download.text);
@@ -974,7 +974,7 @@ public class Cloud : Singleton<Cloud>
         using (WWW download = new WWW(url + "/" + idUser + "/online"))
         {
             yield return download;
-            if (download.text != null && download.text.Length > 0)
+            if (download.error == null && download.text != null && download.text.Length > 0)
             {
                 print(download.text + "*******************************");
                 ViewRanking viewRanking = JsonUtility.FromJson<ViewRanking>(download.text);
@@ -998,7 +998,7 @@ public class Cloud : Singleton<Cloud>
         using (WWW download = new WWW(url))
         {
             yield return download;
-            if (download.text != null && download.text.Length > 0)
+            if (download.error == null && download.text != null && download.text.Length > 0)
             {
                 print(download.text + "**********************");
                 ViewStore viewStore = JsonUtility.FromJson<ViewStore>(download.text);
@@ -1024,7 +1024,7 @@ public class Cloud : Singleton<Cloud>
         using (WWW download = new WWW(url + "/" + idUser + "/events"))
         {
             yield return download;
-            if (download.text != null && download.text.Length > 0)
+            if (download.error == null && download.text != null && download.text.Length > 0)
             {
                 print(download.text + "**********************");
                 ViewEvents viewEvents = JsonUtility.FromJson<ViewEvents>(download.text);
@@ -1049,7 +1049,7 @@ public class Cloud : Singleton<Cloud>
         using (WWW download = new WWW(url + "/" + event_id))
         {
             yield return download;
-            if (download.text != null && download.text.Length > 0)
+            if (download.error == null && download.text != null && download.text.Length > 0)
             {
                 print(download.text + "**********************");
                 ViewEventDetail viewEventsDetail = JsonUtility.FromJson<ViewEventDetail>(download.text);
@@ -1073,7 +1073,7 @@ public class Cloud : Singleton<Cloud>
         using (WWW download = new WWW(url + "/" + event_id + "?sortBy=coins&sortDirection=desc"))
         {
             yield return download;
-            if (download.text != null && download.text.Length > 0)
+            if (download.error == null && download.text != null && download.text.Length > 0)
             {
                 print(download.text + "**********************");
                 ViewEventDetail viewEventsDetail = JsonUtility.FromJson<ViewEventDetail>(download.text);
@@ -1097,7 +1097,7 @@ public class Cloud : Singleton<Cloud>
         using (WWW download = new WWW(url + "/" + id))
         {
             yield return download;
-            if (download.text != null && download.text.Length > 0)
+            if (download.error == null && download.text != null && download.text.Length > 0)
             {
                 print(download.text + "*******************************");
                 ViewProfile vLeader = JsonUtility.FromJson<ViewProfile>(download.text);
@@ -1121,9 +1121,9 @@ public class Cloud : Singleton<Cloud>
         using (WWW download = new WWW(url + "/" + idUser + "/balance"))
         {
             yield return download;
-            // Any non-empty body, error pages included, is parsed as a balance and overwrites the
-            // local coin total and the Feed's coin label.
-            if (!string.IsNullOrEmpty(download.text))
+            // Only a successful answer is parsed as a balance; it overwrites the local coin total
+            // and the Feed's coin label.
+            if (download.error == null && !string.IsNullOrEmpty(download.text))
             {
                 print(download.text + "*******************************");
                 Balance balance = JsonUtility.FromJson<Balance>(download.text);

@@ -18,7 +18,7 @@ public class CoinBH:MonoBehaviour {
         goCoinBling = GameObject.Find("Coin_Bling");
     }
 
-    void Upadate()
+    void Update()
     {
         if (goCoinBling)
         {

@@ -9,8 +9,9 @@ using UnityEngine;
 public class ConfigurationPlayerBH : MonoBehaviour
 {
     /// <summary>
-    /// Holds only the most recently loaded bundle; each download overwrites it, and Refresh reads
-    /// assets from whatever it holds at that moment.
+    /// Holds only the most recently loaded bundle; each download unloads the one before (keeping
+    /// the assets taken from it) and replaces it, and Refresh reads assets from whatever it holds
+    /// at that moment.
     /// </summary>
     private AssetBundle ab;
 
@@ -223,6 +224,7 @@ public class ConfigurationPlayerBH : MonoBehaviour
             loading.SetActive(false);
             yield break;
         }
+        if (ab != null) ab.Unload(false);
         ab = www.assetBundle;
         Refresh(vc);
         loading.SetActive(false);

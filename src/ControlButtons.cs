@@ -323,8 +323,9 @@ public class ControlButtons : MonoBehaviour
             case 6:
                 GameManager.Instance.currentControl = this;
                 Singleton<FeedBH>.instance.ajusteApuesta.SetActive(true);
-                // Only distractors are cleared here; power-ups are left as they were.
+                // Both lists are cleared, so choices from an earlier challenge do not carry over.
                 Singleton<AjusteaPuesta>.instance.challenge.distractores.Clear();
+                Singleton<AjusteaPuesta>.instance.challenge.powerUps.Clear();
                 Singleton<FeedBH>.instance.containerFriends.GetComponent<AjusteMundial>().SetDistractors();
                 Singleton<AjusteaPuesta>.instance.inputText = Singleton<FeedBH>.instance
                 	.containerFriends.transform.Find("TextMeshPro - InputField").GetComponent<TMP_InputField>();

@@ -105,7 +105,7 @@ public class EnemyController : MonoBehaviour
         else
         {
             enemy.transform.position = rightSpawnTransform.position;
-            enemy.transform.rotation = new Quaternion(0, 0, 0, 0);
+            enemy.transform.rotation = Quaternion.identity;
             enemy.transform.localScale = new Vector3(2, 2, -2);
 
             if (imgAlertRight)

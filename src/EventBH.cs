@@ -86,9 +86,9 @@ public class EventBH:Singleton<EventBH>{
 	public void ArmaEventDetail (ViewEventDetail viewEventDetail)
 	{
 		chooseEvent.SetActive (false);
-		// Needs at least four teams, or indexing throws. The same teams are then listed again in
-		// full below.
-		for (int i = 0; i < 4; i++) {
+		// The first four teams, or as many as there are, go in the compact list. The same teams are
+		// then listed again in full below.
+		for (int i = 0; i < 4 && i < viewEventDetail.teams.Count; i++) {
 			Team team = viewEventDetail.teams[i];
 			ControlButtons storeItem = Instantiate (teamCompacto, parentCompacto).GetComponent<ControlButtons> ();
 			storeItem.feeEvent = viewEventDetail.fee;

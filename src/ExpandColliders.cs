@@ -119,9 +119,9 @@ public class ExpandColliders : MonoBehaviour {
                     Invoke("CounterAvailable",0.1f);
 
                     float widthBall = other.transform.position.x - transform.position.x;
-                    // The contact offset only replaces valX when it is larger than the current
-                    // value; 0.5 units off-centre gives 0.5*8 = 4.
-                    if(Mathf.Abs(widthBall) > Mathf.Abs(valX)) {
+                    // The scaled contact offset only replaces valX when it is larger than the
+                    // current value; 0.5 units off-centre gives 0.5*8 = 4.
+                    if(Mathf.Abs(widthBall * axisX) > Mathf.Abs(valX)) {
                         valX = widthBall;
                         valX = valX* axisX;
                     }

@@ -153,6 +153,7 @@ public class FBManager : MonoBehaviour
                     Debug.Log("Erroron saving: " + ex.Message);
                 }
                 Debug.Log("Ready to show");
+                profilePic = Sprite.Create(imgTexture, new Rect(0, 0, imgTexture.width, imgTexture.height), new Vector2());
 
                 Cloud.instance.UploadAvatar(imgTexture);
             }
@@ -399,14 +400,14 @@ public class FBManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Appends to an existing non-empty list, so calling GetUserInfo repeatedly can add the same
-    /// friends twice.
+    /// Appends to an existing non-empty list only the friends whose id is not cached yet, so
+    /// calling GetUserInfo repeatedly adds no friend twice.
     /// </summary>
     private void CacheFriends(List<object> newFriends)
     {
         if (gm.userData.fbFriends != null && gm.userData.fbFriends.Count > 0)
         {
-            gm.userData.fbFriends.AddRange(newFriends);
+            gm.userData.fbFriends.AddRange(newFriends.FindAll(f => !gm.userData.fbFriends.Exists(c => Equals(((Dictionary<string, object>)c)["id"], ((Dictionary<string, object>)f)["id"]))));
         }
         else
         {

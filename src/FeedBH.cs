@@ -68,8 +68,8 @@ public class FeedBH : Singleton<FeedBH>
     void Update()
     {
         // Load the next page only once the list is pulled about 5% past its bottom edge, no page
-        // build is already running, and unshown cards remain in the feed.
-        if (mainParent.childCount > 0 && mainParent.parent.parent.GetComponent<ScrollRect>().verticalNormalizedPosition <= -0.05f && !updatingFeed && viewCards.feed.Count > indexFeed)
+        // build is already running, and a received feed still has unshown cards.
+        if (mainParent.childCount > 0 && mainParent.parent.parent.GetComponent<ScrollRect>().verticalNormalizedPosition <= -0.05f && !updatingFeed && viewCards != null && viewCards.feed.Count > indexFeed)
         {
             // Set before ArmaFeed and cleared only at the end of PintaFeedsCard, so Update cannot
             // start a second page while the coroutine is still running over several frames.
@@ -169,9 +169,9 @@ public class FeedBH : Singleton<FeedBH>
     /// </summary>
     IEnumerator PintaFeedsCard(List<Feed> feeds)
     {
-        // At most ten children are removed, one per frame, which matches the ten-card page size; a
-        // page that left more than ten children would keep the extra ones.
-        for (int x = 0; x < 10; x++)
+        // Every child of the previous page is removed, one per frame, also when its entries made
+        // more than ten cards.
+        while (mainParent.childCount > 0)
         {
             if (mainParent.childCount > 0)
             {

@@ -227,8 +227,9 @@ public class GamePlayBH : Singleton<GamePlayBH>
 
     #region initButtons
     /// <summary>
-    /// Challenges cannot be restarted. A level restarts in place. Infinite mode reloads its scene
-    /// so worlds and enemies start over.
+    /// Challenges cannot be restarted. A level restarts in place, once the end-screen pose from
+    /// finishGame is undone as the rewarded continue does. Infinite mode reloads its scene so
+    /// worlds and enemies start over.
     /// </summary>
     public void clickRestart()
     {
@@ -238,6 +239,16 @@ public class GamePlayBH : Singleton<GamePlayBH>
         }
         if (!gm.isInfinite)
         {
+            Rigidbody2D rb = playerGO.GetComponent<Rigidbody2D>();
+            playerGO.GetComponent<PlayerMove>().anim.Rebind();
+            playerGO.GetComponent<PlayerMove>().animBody.Rebind();
+            rb.gravityScale = 2;
+            rb.constraints = RigidbodyConstraints2D.None;
+            rb.freezeRotation = true;
+            playerGO.transform.Find("shadow").gameObject.SetActive(true);
+            finalCamera.gameObject.SetActive(false);
+            playerGO.transform.localScale = new Vector3(2f, 2f, 2f);
+            playerTransform.position = playerStartPosition;
             gm.SetGameState(GameState.Start);
         }
         else
@@ -659,7 +670,8 @@ public class GamePlayBH : Singleton<GamePlayBH>
     AssetBundle abShoes;
     /// <summary>
     /// Items with id 0 or less are ignored. If the head pack also matches the shoes id, dressing
-    /// ends there. Otherwise a separate pass handles the uniform and then the shoes.
+    /// ends there. Otherwise a separate pass handles the uniform and then the shoes. A pack that
+    /// fails to download changes nothing.
     /// </summary>
     IEnumerator ArmaCharacter()
     {
@@ -670,11 +682,11 @@ public class GamePlayBH : Singleton<GamePlayBH>
                 if (item.id == gm.userData.idHead)
                 {
                     yield return StartCoroutine(InstantiateObject(item));
-                    if (item.id == gm.userData.idUniform)
+                    if (item.id == gm.userData.idUniform && abHead != null)
                     {
                         ObjectUniform(item, abHead);
                     }
-                    if (item.id == gm.userData.idShoes)
+                    if (item.id == gm.userData.idShoes && abHead != null)
                     {
                         ObjectShoes(item, abHead);
                         yield break;
@@ -690,7 +702,7 @@ public class GamePlayBH : Singleton<GamePlayBH>
                 if (item.id == gm.userData.idUniform)
                 {
                     yield return StartCoroutine(InstantiateObjectUniform(item));
-                    if (item.id == gm.userData.idShoes)
+                    if (item.id == gm.userData.idShoes && abUniform != null)
                     {
                         ObjectShoes(item, abUniform);
                         yield break;
@@ -725,7 +737,7 @@ public class GamePlayBH : Singleton<GamePlayBH>
         if (!string.IsNullOrEmpty(www.error))
         {
             Debug.Log(www.error);
-            yield return null;
+            yield break;
         }
         abHead = www.assetBundle;
         Destroy(head);
@@ -754,7 +766,7 @@ public class GamePlayBH : Singleton<GamePlayBH>
         if (!string.IsNullOrEmpty(www.error))
         {
             Debug.Log(www.error);
-            yield return null;
+            yield break;
         }
         abUniform = www.assetBundle;
         // The same texture goes on both uniform renderers.
@@ -781,7 +793,7 @@ public class GamePlayBH : Singleton<GamePlayBH>
         if (!string.IsNullOrEmpty(www.error))
         {
             Debug.Log(www.error);
-            yield return null;
+            yield break;
         }
         abShoes = www.assetBundle;
         Material ma = curShoes.material;
@@ -837,7 +849,7 @@ public class GamePlayBH : Singleton<GamePlayBH>
         {
             levelSettings.tiredBossTime -= 0.3f;
         }
-        if(levelSettings.durationDirty > 9)
+        if(levelSettings.durationDirty < 9)
         {
             levelSettings.durationDirty += 0.3f;
         }
@@ -1452,7 +1464,7 @@ public class GamePlayBH : Singleton<GamePlayBH>
                             winChallenge.SetActive(true);
                             txtMainButtonText.text = "Continue";
                             btnsWintutoChall.SetActive(true);
-                            txtWinChallenge.text = "You win the challenge and gain" + viewChallengeResult.coins.ToString() + " coins";
+                            txtWinChallenge.text = "You win the challenge and gain " + viewChallengeResult.coins.ToString() + " coins";
                             txtCoinsGained.text = viewChallengeResult.coins.ToString();
                             timer1 = Mathf.Floor(gm.currentChallenge.score / 60).ToString("00");//Minutes
                             timer2 = Mathf.Floor(gm.currentChallenge.score % 60).ToString("00");//Seconds

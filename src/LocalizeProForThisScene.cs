@@ -38,6 +38,8 @@ public class LocalizeProForThisScene : MonoBehaviour
 
         for (int i = 0; i < arrayTextsToChange.Length; i++)
         {
+            // A key missing from the table leaves that text as it is.
+            if (miTablita[arrayDataFortexts[i]] == null) continue;
             arrayTextsToChange[i].SetAllText(miTablita[arrayDataFortexts[i]].ToString());
         }
     }

@@ -202,7 +202,7 @@ public class Localizer
                     PersistentUserData.SaveUserData(GameManager.Instance.userData);
                     break;
                 case SystemLanguage.Portuguese:
-                    localPrefix = "PO";
+                    localPrefix = "PT";
                     GameManager.Instance.userData.language = localPrefix;
                     Debug.Log("Language is: " + localPrefix);
                     PersistentUserData.SaveUserData(GameManager.Instance.userData);

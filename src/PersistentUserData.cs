@@ -12,11 +12,14 @@ public class PersistentUserData
             BinaryFormatter bf = new BinaryFormatter();
             // Crete a new Stream
             // Application.persistentDataPath: unity method for get the path where save the data
-            FileStream file = File.Create(Application.persistentDataPath + "/Solnetro.dat");
-            // Serialize and save the file
-            bf.Serialize(file, data);
-            // Close the stream
-            file.Close();
+            // The using block closes the stream even when Serialize throws
+            using (FileStream file = File.Create(Application.persistentDataPath + "/Solnetro.dat"))
+            {
+                // Serialize and save the file
+                bf.Serialize(file, data);
+                // Close the stream
+                file.Close();
+            }
             Debug.Log("User data saved");
         } catch ( System.Exception ex) {
             Debug.Log("Erroron saving: " + ex.Message);
@@ -40,11 +43,14 @@ public class PersistentUserData
                 // Create a new instance of BinaryFormatter
                 BinaryFormatter bf = new BinaryFormatter();
                 // Open the stream
-                FileStream file = File.Open(Application.persistentDataPath + "/Solnetro.dat", FileMode.Open);
-                // deserialize and get the file
-                data = (UserData)bf.Deserialize(file);
-                // Close the stream
-                file.Close();
+                // The using block closes the stream even when Deserialize throws
+                using (FileStream file = File.Open(Application.persistentDataPath + "/Solnetro.dat", FileMode.Open))
+                {
+                    // deserialize and get the file
+                    data = (UserData)bf.Deserialize(file);
+                    // Close the stream
+                    file.Close();
+                }
                 Debug.Log("User data loaded");
             }
         } catch (System.Exception ex) {

@@ -108,7 +108,8 @@ public class ScrollEvents : MonoBehaviour,IBeginDragHandler, IEndDragHandler
     void CompleteValue()
     {
         // Starting the next wait from iTween's completion callback keeps the rotation going as a
-        // chain.
+        // chain; a wait that a swipe started meanwhile is stopped first, so only one chain runs.
+        StopCoroutine(coroutine);
         coroutine = StartCoroutine(SelfMovement());
         ModifyIndex();
     }

@@ -8,6 +8,7 @@ public class SlowPlayer : MonoBehaviour
     public float velocity;
     public float originalVelocity;
     public GameObject time;
+    static SlowPlayer active;
 
     void Start()
     {
@@ -18,11 +19,14 @@ public class SlowPlayer : MonoBehaviour
     IEnumerator PlayerSlowed()
     {
         // Saves the scale for restoring later; velocity is a multiplier, e.g. 0.5 turns 2.0 into
-        // 1.0.
-        originalVelocity = PlayerMove.scaleScreenWorld;
+        // 1.0. A slow taken while another is active keeps that one's saved scale, and only the
+        // last one taken restores it.
+        originalVelocity = active != null ? active.originalVelocity : PlayerMove.scaleScreenWorld;
+        active = this;
         PlayerMove.scaleScreenWorld *= velocity;
         yield return new WaitForSeconds(waitingTime);
-        PlayerMove.scaleScreenWorld = originalVelocity;
+        if (active == this)
+            PlayerMove.scaleScreenWorld = originalVelocity;
         Destroy(this.gameObject);
     }
 }

@@ -108,8 +108,9 @@ public class StoreBH : Singleton<StoreBH>
     }
 
     /// <summary>
-    /// Counts the label up in steps of 10. For example, cantidad 100 gives a timer of 0.01s and 10
-    /// steps, each lasting at least one frame. A cantidad of 0 runs no steps.
+    /// Counts the label up in steps of 10, the last step only what is left. For example, cantidad
+    /// 100 gives a timer of 0.01s and 10 steps, each lasting at least one frame. A cantidad of 0
+    /// runs no steps.
     /// </summary>
     IEnumerator SumaCoinsComprados(int cantidad)
     {
@@ -121,8 +122,8 @@ public class StoreBH : Singleton<StoreBH>
         while (counter > 0)
         {
 
+            n += counter < 10 ? counter : 10;
             counter -= 10;
-            n += 10;
             coins.text = n.ToString();
             yield return new WaitForSeconds(timer);
         }

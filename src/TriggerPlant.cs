@@ -11,6 +11,7 @@ public class TriggerPlant : MonoBehaviour {
     public Collider2D ccKiller, ctAttack, ccSmash;
     private bool isSmashing;
     private Rigidbody2D rbPlayer;
+    private bool isNear;
     public EnemyBH enemyBH;
 	// Use this for initialization
 	void Awake () {
@@ -30,9 +31,10 @@ public class TriggerPlant : MonoBehaviour {
         }
         float dBetween = playerGO.transform.position.x - transform.position.x;
         // Within 2.6 units the flag for that side is set; flags are only cleared once outside
-        // range.
+        // range, and only by the plant that set them, so a far plant leaves a near one's flags.
         if (Mathf.Abs(dBetween)   < 2.6f)
         {
+            isNear = true;
             if(dBetween > 0f)
             {
                 PlayerMove.flagIsNearEnemyRight = true;
@@ -42,8 +44,9 @@ public class TriggerPlant : MonoBehaviour {
                 PlayerMove.flagIsNearEnemyLeft = true;
             }
         }
-        else
+        else if (isNear)
         {
+            isNear = false;
             PlayerMove.flagIsNearEnemyRight = false;
             PlayerMove.flagIsNearEnemyLeft = false;
         }

@@ -148,6 +148,7 @@ public class TutorialManager : Singleton<TutorialManager>
         GamePlayBH.coinValue = 1;
         CancelInvoke("FinishStep");
         CancelInvoke("GoToVictory");
+        CancelInvoke("UpdateGravity");
         GoToVictory();
     }
 

@@ -11,14 +11,16 @@ public class VelocityBall : MonoBehaviour, IItem
 
     private float initialLinearDrag;
     private float initialGravity;
+    private static VelocityBall active;
     void Start()
     {
 
         StartCoroutine(Destroy());
         // Saves the level's drag and gravity before overwriting them, so Destroy can put them
-        // back.
-        initialLinearDrag = GamePlayBH.instance.levelSettings.linearDragBall;
-        initialGravity = GamePlayBH.instance.levelSettings.usrGravityScale;
+        // back; an item taken while another is active keeps that one's saved values instead.
+        initialLinearDrag = active != null ? active.initialLinearDrag : GamePlayBH.instance.levelSettings.linearDragBall;
+        initialGravity = active != null ? active.initialGravity : GamePlayBH.instance.levelSettings.usrGravityScale;
+        active = this;
 
         GamePlayBH.instance.levelSettings.linearDragBall = linearDrag;
         GamePlayBH.instance.levelSettings.usrGravityScale = gravity;
@@ -42,12 +44,16 @@ public class VelocityBall : MonoBehaviour, IItem
     public IEnumerator Destroy()
     {
         yield return new WaitForSeconds(timeLife);
-        // Settings are restored first because the Rigidbody2D lines below read them back.
-        GamePlayBH.instance.levelSettings.linearDragBall = initialLinearDrag;
-        GamePlayBH.instance.levelSettings.usrGravityScale = initialGravity;
+        // Only the last item taken restores the settings. They are restored first because the
+        // Rigidbody2D lines below read them back.
+        if (active == this)
+        {
+            GamePlayBH.instance.levelSettings.linearDragBall = initialLinearDrag;
+            GamePlayBH.instance.levelSettings.usrGravityScale = initialGravity;
 
-        GamePlayBH.instance.ballGO.GetComponent<Rigidbody2D>().drag = GamePlayBH.instance.levelSettings.linearDragBall;
-        GamePlayBH.instance.ballGO.GetComponent<Rigidbody2D>().gravityScale = GamePlayBH.instance.levelSettings.usrGravityScale;
+            GamePlayBH.instance.ballGO.GetComponent<Rigidbody2D>().drag = GamePlayBH.instance.levelSettings.linearDragBall;
+            GamePlayBH.instance.ballGO.GetComponent<Rigidbody2D>().gravityScale = GamePlayBH.instance.levelSettings.usrGravityScale;
+        }
         Destroy(this.gameObject);
     }
 }

@@ -84,6 +84,16 @@ public class AccountTests : ServerTest
         var image = new GameObject("avatar").AddComponent<Image>();
         FBManager.Instance.loadImgUser(image);
         Assert.True(Engine.RunUntil(() => image.sprite != null));
+
+        // Asking Facebook again adds no friend twice; with no cached picture it is fetched, cached and shown.
+        FBManager.Instance.InitFB();
+        Assert.Single(gm.userData.fbFriends);
+        File.Delete(OwnPicture);
+        FBManager.Instance.profilePic = null;
+        var again = new GameObject("avatar").AddComponent<Image>();
+        FBManager.Instance.loadImgUser(again);
+        Assert.True(Engine.RunUntil(() => again.sprite != null));
+        Assert.True(File.Exists(OwnPicture));
     }
 
     [Fact]

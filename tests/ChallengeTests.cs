@@ -132,5 +132,13 @@ public class ChallengeTests : ListTests
         Assert.Empty(server.Challenges);
         Assert.Equal("The bet must be positive", MNPopup.Shown[0].message);
         Assert.False(AjusteaPuesta.instance.pressedChallenge);
+
+        // A failure with an empty body shows the error and frees the button too.
+        AnswerEveryRequestWith(504, "");
+        AjusteaPuesta.instance.inputText.text = "5";
+        AjusteaPuesta.instance.ButtonChallenge("Mundial");
+        Assert.True(Engine.RunUntil(() => MNPopup.Shown.Count == 2));
+        Assert.StartsWith("504", MNPopup.Shown[1].message);
+        Assert.False(AjusteaPuesta.instance.pressedChallenge);
     }
 }

@@ -78,6 +78,12 @@ public class EventTests : ListTests
         Assert.True(Engine.RunUntil(() => events.parentTeamChallenge.childCount == 4));
         Assert.True(events.challengeCountryScreen.activeSelf && !events.chooseTeamScreenarrow.activeSelf);
         Assert.False(Rows(events.parentTeamChallenge).Single(r => r.team.team_id == 2).transform.Find("Join").gameObject.activeSelf);
+
+        // An event of three teams lists the three.
+        server.Event.teams.RemoveAt(3);
+        Cloud.instance.DownloadEventDetail(1);
+        Assert.True(Engine.RunUntil(() => events.parentTeamSubscription.childCount == 3));
+        Assert.Equal(3, events.parentCompacto.childCount);
         Assert.Empty(Engine.Exceptions);
     }
 

@@ -123,6 +123,29 @@ public class FeedTests : ListTests
         Assert.True(Engine.RunUntil(() => feed.mainParent.Find("info_tip(Clone)") != null));
         Engine.Frame();
         Assert.Equal(new[] { "info_tip(Clone)" }, feed.mainParent.Cast<Transform>().Select(t => t.name));
+
+        // A failed balance request keeps the coins, whatever its error body says.
+        AnswerEveryRequestWith(500, JsonUtility.ToJson(new ViewError { code = 500, message = "down" }));
+        Cloud.instance.GetBalance(ana);
+        Assert.True(Engine.RunUntil(() => WWW.Pending == 0));
+        Engine.Run(0.1f);
+        Assert.Equal((30, 30, "30"), (gm.userData.coinsAcumulated, PersistentUserData.LoadUserData().coinsAcumulated, feed.coins.text));
+    }
+
+    [Fact]
+    public void APageWhoseEntriesMakeMoreThanTenCardsIsClearedWholeForTheNextPage()
+    {
+        RegisterFeedScene();
+        Assert.True(OpenFeed(5));
+        Engine.Run(0.5f);
+        // The first entry holds twelve ads, so the first ten entries make 21 cards.
+        feed.ArmaFeed(new ViewCards { feed = Enumerable.Range(0, 11).Select(i => new Feed { type = "advertisement", info = Enumerable.Range(0, i == 0 ? 12 : 1).Select(_ => new Info()).ToList() }).ToList() });
+        Assert.True(Engine.RunUntil(() => feed.mainParent.childCount == 21));
+        var list = feed.mainParent.parent.parent.GetComponent<ScrollRect>();
+        Engine.Frame();
+        list.verticalNormalizedPosition = -0.1f;
+        Assert.True(Engine.RunUntil(() => list.verticalNormalizedPosition == 1));
+        Assert.Equal(1, feed.mainParent.childCount);
     }
 
     [Fact]
@@ -145,6 +168,9 @@ public class FeedTests : ListTests
         Assert.True(OpenFeed(2));
         Assert.Equal(new[] { "noConnectionCard(Clone)", "playArcadeOffline(Clone)" }, feed.mainParent.Cast<Transform>().Select(t => t.name));
         Assert.True(feed.notInternet);
+        feed.mainParent.parent.parent.GetComponent<ScrollRect>().verticalNormalizedPosition = -0.1f;
+        Engine.Frame();
+        Assert.Empty(Engine.Exceptions);
 
         ControlScenes.instance.GoToChallenge();
         Assert.Equal("Connection error", MNPopup.Shown.Last().title);

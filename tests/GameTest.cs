@@ -62,15 +62,41 @@ public abstract class GameTest : IDisposable
 public abstract class ServerTest : GameTest
 {
     protected readonly GameServer server = GameServer.Start();
+    readonly System.Net.HttpListener failing = new System.Net.HttpListener();
 
     protected ServerTest()
     {
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
     }
 
+    /// <summary>From now on every web request gets this status and body, as from a server that fails.</summary>
+    protected void AnswerEveryRequestWith(int status, string body)
+    {
+        var port = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        port.Start();
+        var url = "http://127.0.0.1:" + ((System.Net.IPEndPoint)port.LocalEndpoint).Port;
+        port.Stop();
+        failing.Prefixes.Add(url + "/");
+        failing.Start();
+        System.Threading.Tasks.Task.Run(async () =>
+        {
+            while (failing.IsListening)
+            {
+                System.Net.HttpListenerContext ctx;
+                try { ctx = await failing.GetContextAsync(); } catch { return; }
+                ctx.Response.StatusCode = status;
+                var bytes = System.Text.Encoding.UTF8.GetBytes(body);
+                ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                ctx.Response.Close();
+            }
+        });
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", url);
+    }
+
     public override void Dispose()
     {
         base.Dispose();
         server.Dispose();
+        if (failing.IsListening) failing.Stop();
     }
 }

@@ -13,9 +13,15 @@ public class GameplayTests : ListTests
     public void InfiniteRunsAreLostToTheLastLifeAndStoreCoinsAndTheBestTime()
     {
         int ana = SignUp("Ana", 10);
+        // The player's kit cannot be downloaded, so the player keeps the look it has.
+        gm.userData.characters.Add(new ViewCharacter { id = 7, nameCharacter = "Kit", nameUniform = "kit", url = server.Url + "/bundles-missing/kit" });
+        gm.userData.idHead = gm.userData.idUniform = gm.userData.idShoes = 7;
         GameplayScene.Register();
         ControlScenes.instance.GoToInfinito();
         Assert.True(RunUntilScene("GameplayInfinito"));
+        Assert.True(Engine.RunUntil(() => WWW.Pending == 0));
+        Engine.Frame();
+        Assert.True(game.head);
         Assert.Equal("Prehistoria_Dia", game.fondo.material.mainTexture.name);
         Assert.Equal("Ball(Clone)", game.ballGO.name);
 
@@ -126,6 +132,7 @@ public class GameplayTests : ListTests
         Assert.True(Engine.RunUntil(() => gm.gameState == GameState.Tutorial));
         Assert.Equal(0, tutorial.pasoTuto);
         GameplayScene.CountDown();
+        var start = game.playerGO.transform.position;
         Assert.True(game.cvTutorial.activeSelf && tutorial.tutoItems[0].activeSelf && tutorial.coinsAvailable);
         Engine.Run(1.6f);
         Assert.Equal(1f, tutorial.fondoTexto.GetComponent<UnityEngine.UI.Image>().color.a, 2);
@@ -151,6 +158,15 @@ public class GameplayTests : ListTests
         Assert.True(game.btnsWinTutoArcad.activeSelf);
         Assert.Equal("Now you can challenge your friends and take their coins", game.txtYouGainText.text);
         Assert.True(gm.userData.alreadyOpened);
+
+        // Restart takes the player out of the end screen's pose and plays the level again.
+        var player = game.playerGO.transform;
+        var body = game.playerGO.GetComponent<Rigidbody2D>();
+        game.clickRestart();
+        Assert.Equal((new Vector3(2, 2, 2), start, 2f, RigidbodyConstraints2D.None), (player.localScale, player.position, body.gravityScale, body.constraints));
+        Assert.True(player.Find("shadow").gameObject.activeSelf && !game.finalCamera.gameObject.activeSelf);
+        Assert.Equal(GameState.Tutorial, gm.gameState);
+        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
@@ -252,6 +268,38 @@ public class GameplayTests : ListTests
         var killer = new GameObject("killer", typeof(BoxCollider2D)) { tag = "Killer" };
         game.playerGO.SendMessage("OnCollisionEnter2D", new Collision2D(killer.GetComponent<BoxCollider2D>()));
         Assert.Equal(2, game.lives);
+        GameplayScene.CountDown();
+
+        // A second header with no new touch sends the ball by its own, wider offset.
+        var weak = player.Find("weak");
+        var ballBody = game.ballGO.GetComponent<Rigidbody2D>();
+        game.ballGO.transform.position = weak.position + new Vector3(0.25f, 0, 0);
+        weak.SendMessage("OnTriggerEnter2D", ball);
+        Assert.Equal(2f, ballBody.velocity.x, 3);
+        Engine.Run(0.2f);
+        game.ballGO.transform.position = weak.position + new Vector3(0.5f, 0, 0);
+        weak.SendMessage("OnTriggerEnter2D", ball);
+        Assert.Equal(4f, ballBody.velocity.x, 3);
+
+        // Of two plants, the one far from the player leaves the near one's flag.
+        PlayerMove.flagIsNearEnemyRight = PlayerMove.flagIsNearEnemyLeft = false;
+        new GameObject("plantNear").AddComponent<TriggerPlant>().transform.position = player.position - new Vector3(1, 0, 0);
+        new GameObject("plantFar").AddComponent<TriggerPlant>().transform.position = player.position + new Vector3(10, 0, 0);
+        Engine.Run(0.2f);
+        Assert.True(PlayerMove.flagIsNearEnemyRight);
+
+        // A second slow and a second velocity item taken while the first ones last keep their
+        // effect to their own end, then leave speed, drag and gravity as they were.
+        var before = (PlayerMove.scaleScreenWorld, game.levelSettings.linearDragBall, game.levelSettings.usrGravityScale);
+        Object.Instantiate(items[2]);
+        Object.Instantiate(items[12]);
+        Engine.Run(1);
+        Object.Instantiate(items[2]);
+        Object.Instantiate(items[12]);
+        Engine.Run(3.5f);
+        Assert.Equal((before.Item1 * 0.25f, 2f), (PlayerMove.scaleScreenWorld, game.ballGO.GetComponent<Rigidbody2D>().drag));
+        Engine.Run(1.5f);
+        Assert.Equal(before, (PlayerMove.scaleScreenWorld, game.levelSettings.linearDragBall, game.levelSettings.usrGravityScale));
         Assert.Empty(Engine.Exceptions);
     }
 

@@ -57,7 +57,7 @@ public class LocalisationTests : GameTest
     {
         Launch();
         Assert.True(RunUntilScene("Main"));
-        Application.systemLanguage = SystemLanguage.French;
+        Application.systemLanguage = SystemLanguage.Portuguese;
         try
         {
             LocalizeProForThisScene texts = null;
@@ -71,8 +71,8 @@ public class LocalisationTests : GameTest
             });
             Engine.Frame();
             var text = texts.arrayTextsToChange[0].GetComponent<TMPro.TextMeshProUGUI>();
-            Assert.Equal("Actualités", text.text);
-            Assert.Equal("FR", PersistentUserData.LoadUserData().language);
+            Assert.Equal("Notícias", text.text);
+            Assert.Equal("PT", PersistentUserData.LoadUserData().language);
 
             texts.ChangeLanguage("EN");
             Assert.Equal("Feed", text.text);
@@ -101,6 +101,28 @@ public class ScenePartTests : GameTest
             Assert.Equal("00:00:00", label.text);
         }
         finally { Engine.FrameLength = 1f / 30f; }
+    }
+
+    [Fact]
+    public void TheEventCarouselMovesOneSlideAnIntervalAfterASwipeDuringItsMove()
+    {
+        var slides = new GameObject("slides", typeof(RectTransform));
+        for (int i = 0; i < 3; i++) TestScene.Child(slides.transform, "slide" + i);
+        var scroll = new GameObject("eventos").AddComponent<UnityEngine.UI.ScrollRect>();
+        scroll.content = (RectTransform)slides.transform;
+        var carousel = scroll.gameObject.AddComponent<ScrollEvents>();
+        carousel.scrollRect = scroll;
+        carousel.childCount = 3;
+        carousel.indexes = Enumerable.Range(0, 3).Select(i => TestScene.Child(TestScene.Child(null, "dot" + i).transform, "on").transform.parent.gameObject).ToList();
+        carousel.ArmaEventScroll();
+        Engine.Run(4.1f);
+        Assert.Equal(1, carousel.index);
+        scroll.velocity = new Vector2(-50, 0);
+        Engine.Frame();
+        scroll.velocity = Vector2.zero;
+        Engine.Run(4.2f);
+        Assert.Equal(2, carousel.index);
+        Assert.True(carousel.indexes[2].transform.GetChild(0).gameObject.activeSelf);
     }
 
     [Fact]
