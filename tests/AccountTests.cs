@@ -31,7 +31,7 @@ public class AccountTests : ServerTest
         Assert.True(gm.userData.isLogged);
         Assert.Equal(player.id, gm.userData.mainId);
         Assert.Equal(player.userToken, gm.userData.userToken);
-        Assert.Equal((int)STATUS.ONLINE, player.status);
+        Assert.True(Engine.RunUntil(() => player.status == (int)STATUS.ONLINE));
         Assert.Equal(15, player.balance);
         Assert.Empty(gm.userData.viewCoins);
         Assert.True(PersistentUserData.LoadUserData().isLogged);

@@ -17,7 +17,7 @@ public class ChallengeTests : ListTests
     void LogIn(string name)
     {
         game.clickContinueLevel();
-        Assert.True(RunUntilScene("Feed"));
+        Assert.True(RunUntilScene("Feed") && RunUntilAnswered());
         Cloud.instance.LogIn(name + "@mail.test", "pw");
         Assert.True(RunUntilScene("Challenge"));
         gm.userData.alreadyOpened = true;
@@ -87,7 +87,7 @@ public class ChallengeTests : ListTests
         // Ana challenges Bo back from the challenge list; Bo answers from his feed and loses again.
         gm.currentControl = null;
         game.clickContinueLevel();
-        Assert.True(RunUntilScene("Feed"));
+        Assert.True(RunUntilScene("Feed") && RunUntilAnswered());
         ControlScenes.instance.GoToChallenge();
         Assert.True(RunUntilScene("Challenge"));
         var list = ChallengeListTests.Build();

@@ -45,8 +45,9 @@ public class FeedTests : ListTests
 
     internal static bool OpenFeed(int cards)
     {
+        int opened = SceneManager.Loaded.Count(s => s == "Feed");
         ControlScenes.instance.GoToFeed();
-        return RunUntilScene("Feed") && Engine.RunUntil(() => feed.mainParent.childCount == cards);
+        return RunUntilSceneOpened("Feed", opened + 1) && Engine.RunUntil(() => feed.mainParent.childCount == cards) && RunUntilAnswered();
     }
 
     [Fact]
@@ -127,8 +128,7 @@ public class FeedTests : ListTests
         // A failed balance request keeps the coins, whatever its error body says.
         AnswerEveryRequestWith(500, JsonUtility.ToJson(new ViewError { code = 500, message = "down" }));
         Cloud.instance.GetBalance(ana);
-        Assert.True(Engine.RunUntil(() => WWW.Pending == 0));
-        Engine.Run(0.1f);
+        Assert.True(RunUntilAnswered());
         Assert.Equal((30, 30, "30"), (gm.userData.coinsAcumulated, PersistentUserData.LoadUserData().coinsAcumulated, feed.coins.text));
     }
 

@@ -44,6 +44,14 @@ public abstract class GameTest : IDisposable
     protected static bool RunUntilSceneOpened(string scene, int times) =>
         Engine.RunUntil(() => SceneManager.Loaded.Count(s => s == scene) == times) && RunUntilScene(scene);
 
+    /// <summary>Runs frames until every request sent has been answered and its answer handled.</summary>
+    protected static bool RunUntilAnswered()
+    {
+        bool answered = Engine.RunUntil(() => WWW.Pending == 0);
+        Engine.Frame();
+        return answered;
+    }
+
     /// <summary>Logs the Facebook stand-in in with a profile of that id.</summary>
     protected static void LogInToFacebook(string id)
     {

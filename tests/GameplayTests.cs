@@ -19,8 +19,7 @@ public class GameplayTests : ListTests
         GameplayScene.Register();
         ControlScenes.instance.GoToInfinito();
         Assert.True(RunUntilScene("GameplayInfinito"));
-        Assert.True(Engine.RunUntil(() => WWW.Pending == 0));
-        Engine.Frame();
+        Assert.True(RunUntilAnswered());
         Assert.True(game.head);
         Assert.Equal("Prehistoria_Dia", game.fondo.material.mainTexture.name);
         Assert.Equal("Ball(Clone)", game.ballGO.name);
@@ -289,7 +288,10 @@ public class GameplayTests : ListTests
         Assert.True(PlayerMove.flagIsNearEnemyRight);
 
         // A second slow and a second velocity item taken while the first ones last keep their
-        // effect to their own end, then leave speed, drag and gravity as they were.
+        // effect to their own end, then leave speed, drag and gravity as they were. They start
+        // right after a difficulty step, so that no step comes in between.
+        int step = game.levelSettings.nMassiveAttack;
+        Assert.True(Engine.RunUntil(() => game.levelSettings.nMassiveAttack != step));
         var before = (PlayerMove.scaleScreenWorld, game.levelSettings.linearDragBall, game.levelSettings.usrGravityScale);
         Object.Instantiate(items[2]);
         Object.Instantiate(items[12]);
