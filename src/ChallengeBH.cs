@@ -220,7 +220,7 @@ public class ChallengeBH : Singleton<ChallengeBH>
         {
             // Each row is added under the list's Viewport/Content, the same child that Update
             // counts and clears.
-            ControlButtons storeItem = (ControlButtons)Instantiate(puesto, svWorld.transform.Find("Viewport").Find("Content")).GetComponent<ControlButtons>();
+            ControlButtons storeItem = Instantiate(puesto, svWorld.transform.Find("Viewport").Find("Content")).GetComponent<ControlButtons>();
             ArmaRegistro(storeItem, sd);
         }
         // Only the world callback ends the refresh state, so a new swipe is allowed once the world
@@ -234,7 +234,7 @@ public class ChallengeBH : Singleton<ChallengeBH>
         if(vc.non_invited_friends_info.Count > 0)
         {
             // The invite-all row is created first so it sits at the top of the friends list.
-            inviteAll = ((ControlButtons)Instantiate(inviteAllObject, svFriends.transform.Find("Viewport").Find("Content")).GetComponent<ControlButtons>());
+            inviteAll = Instantiate(inviteAllObject, svFriends.transform.Find("Viewport").Find("Content")).GetComponent<ControlButtons>();
             // The reward is per friend; 10 coins and 4 uninvited friends shows 40.
             inviteAll.coinsToWin.text = "Get             " + vc.reward_coins * vc.non_invited_friends_info.Count + " for inviting all your friends";
             inviteAll.nonInvitedFriends = vc.non_invited_friends_info;
@@ -243,7 +243,7 @@ public class ChallengeBH : Singleton<ChallengeBH>
            
         foreach (InfoRanking nis in vc.non_invited_friends_info)
         {
-            ControlButtons storeItem = (ControlButtons)Instantiate(nonInvited, svFriends.transform.Find("Viewport").Find("Content")).GetComponent<ControlButtons>();
+            ControlButtons storeItem = Instantiate(nonInvited, svFriends.transform.Find("Viewport").Find("Content")).GetComponent<ControlButtons>();
             FacebookIDs fb = new FacebookIDs();
             fb.id_facebook = nis.facebook_id;
             // inviteAll exists whenever this loop runs, because the loop has items only when the
@@ -255,13 +255,13 @@ public class ChallengeBH : Singleton<ChallengeBH>
         // Order in the list: invite-all, uninvited, invited, then friends who play.
         foreach (InfoRanking iis in vc.invited_friends_info)
         {
-            ControlButtons storeItem = (ControlButtons)Instantiate(invited, svFriends.transform.Find("Viewport").Find("Content")).GetComponent<ControlButtons>();
+            ControlButtons storeItem = Instantiate(invited, svFriends.transform.Find("Viewport").Find("Content")).GetComponent<ControlButtons>();
             ArmaRegistroNonFriend(storeItem, iis);
         }
 
         foreach (InfoRanking fc in vc.friends_info)
         {
-            ControlButtons storeItem = (ControlButtons)Instantiate(puesto, svFriends.transform.Find("Viewport").Find("Content")).GetComponent<ControlButtons>();
+            ControlButtons storeItem = Instantiate(puesto, svFriends.transform.Find("Viewport").Find("Content")).GetComponent<ControlButtons>();
             ArmaRegistro(storeItem, fc);
         }
     }
@@ -269,7 +269,7 @@ public class ChallengeBH : Singleton<ChallengeBH>
     {
         foreach (InfoRanking sd in vc.info)
         {
-            ControlButtons storeItem = (ControlButtons)Instantiate(puesto, svOnline.transform.Find("Viewport").Find("Content")).GetComponent<ControlButtons>();
+            ControlButtons storeItem = Instantiate(puesto, svOnline.transform.Find("Viewport").Find("Content")).GetComponent<ControlButtons>();
             ArmaRegistro(storeItem, sd);
         }
     }

@@ -350,7 +350,7 @@ public class GamePlayBH : Singleton<GamePlayBH>
                 }
                 else
                 {
-                    if (((Texture)fondo.material.mainTexture).name != "Tutorial")
+                    if (fondo.material.mainTexture.name != "Tutorial")
                     {
                         initVariables();
                         gm.SetGameState(GameState.Play);
@@ -434,7 +434,7 @@ public class GamePlayBH : Singleton<GamePlayBH>
                     }
                 }
                 // The tutorial gives the life straight back, so a tutorial run never loses lives.
-                if(((Texture)fondo.material.mainTexture).name == "Tutorial")
+                if(fondo.material.mainTexture.name == "Tutorial")
                 {
                     lives++;
                     gm.SetGameState(GameState.Tutorial);
@@ -499,7 +499,7 @@ public class GamePlayBH : Singleton<GamePlayBH>
                 }
             }
             // The tutorial background skips the difficulty ramp and keeps fixed, easy physics.
-            if(((Texture)fondo.material.mainTexture).name != "Tutorial")
+            if(fondo.material.mainTexture.name != "Tutorial")
             {
                 StartCoroutine(UpdateSettings());
             }
@@ -509,7 +509,7 @@ public class GamePlayBH : Singleton<GamePlayBH>
                 levelSettings.usrGravityScale = 0.6f;
                 levelSettings.usrSpeed = 1.5f;
             }
-            AudioController.PlayMusic(((Texture)fondo.material.mainTexture).name == "Tutorial"? Settings.listAudios[AUDIOS.BIGBANG] : Settings.listAudios[AUDIOS.FUTURISTA]);
+            AudioController.PlayMusic(fondo.material.mainTexture.name == "Tutorial"? Settings.listAudios[AUDIOS.BIGBANG] : Settings.listAudios[AUDIOS.FUTURISTA]);
         }
         else
         {
@@ -1087,7 +1087,7 @@ public class GamePlayBH : Singleton<GamePlayBH>
         }
         // Music follows the background texture name. Each case stops the ambient loop started by
         // the case before it, so this relies on the worlds being visited in that order.
-        switch (((Texture)fondo.material.mainTexture).name)
+        switch (fondo.material.mainTexture.name)
         {
             case "Prehistoria_Dia":
                 AudioController.PlayMusic(Settings.listAudios[AUDIOS.PREHISTORIA]);
@@ -1307,7 +1307,7 @@ public class GamePlayBH : Singleton<GamePlayBH>
         }
         bossIntro = false;
         initVariables();
-        if (((Texture)fondo.material.mainTexture).name == "Tutorial")
+        if (fondo.material.mainTexture.name == "Tutorial")
         {
             gm.SetGameState(GameState.Tutorial);
         }
