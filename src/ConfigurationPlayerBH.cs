@@ -108,10 +108,7 @@ public class ConfigurationPlayerBH : MonoBehaviour
             curIndexUniform = 0;
         }
         // Both uniform renderers get the same texture so the two pieces always match.
-        Material m1 = curUniform.material;
-        Texture mainTexture = uniforms[curIndexUniform].uniform;
-        curUniform2.material.mainTexture = mainTexture;
-        m1.mainTexture = mainTexture;
+        curUniform.material.mainTexture = curUniform2.material.mainTexture = uniforms[curIndexUniform].uniform;
     }
     public void PrevUniform()
     {
@@ -120,10 +117,7 @@ public class ConfigurationPlayerBH : MonoBehaviour
         {
             curIndexUniform = uniforms.Count - 1;
         }
-        Material m1 = curUniform.material;
-        Texture mainTexture = uniforms[curIndexUniform].uniform;
-        curUniform2.material.mainTexture = mainTexture;
-        m1.mainTexture = mainTexture;
+        curUniform.material.mainTexture = curUniform2.material.mainTexture = uniforms[curIndexUniform].uniform;
     }
     public void NextShoe()
     {
@@ -133,10 +127,7 @@ public class ConfigurationPlayerBH : MonoBehaviour
             curIndexShoes = 0;
         }
         // Both shoe renderers get the same texture so the pair always matches.
-        Material m1 = curShoes.material;
-        Texture mainTexture = shoes[curIndexShoes].uniform;
-        curShoes2.material.mainTexture = mainTexture;
-        m1.mainTexture = mainTexture;
+        curShoes.material.mainTexture = curShoes2.material.mainTexture = shoes[curIndexShoes].uniform;
     }
     public void PrevShoe()
     {
@@ -145,10 +136,7 @@ public class ConfigurationPlayerBH : MonoBehaviour
         {
             curIndexShoes = shoes.Count - 1;
         }
-        Material m1 = curShoes.material;
-        Texture mainTexture = shoes[curIndexShoes].uniform;
-        curShoes2.material.mainTexture = mainTexture;
-        m1.mainTexture = mainTexture;
+        curShoes.material.mainTexture = curShoes2.material.mainTexture = shoes[curIndexShoes].uniform;
     }
 
     /// <summary>

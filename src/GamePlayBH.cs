@@ -770,17 +770,11 @@ public class GamePlayBH : Singleton<GamePlayBH>
         }
         abUniform = www.assetBundle;
         // The same texture goes on both uniform renderers.
-        Material ma = curUniform.material;
-        Texture tex2 = abUniform.LoadAsset<Texture>(vc.nameUniform);
-        curUniform2.material.mainTexture = tex2;
-        ma.mainTexture = tex2;
+        curUniform.material.mainTexture = curUniform2.material.mainTexture = abUniform.LoadAsset<Texture>(vc.nameUniform);
     }
     void ObjectUniform(ViewCharacter vc, AssetBundle ab)
     {
-        Material ma = curUniform.material;
-        Texture tex2 = ab.LoadAsset<Texture>(vc.nameUniform);
-        curUniform2.material.mainTexture = tex2;
-        ma.mainTexture = tex2;
+        curUniform.material.mainTexture = curUniform2.material.mainTexture = ab.LoadAsset<Texture>(vc.nameUniform);
     }
     IEnumerator InstantiateObjectShoes(ViewCharacter vc)
     {
@@ -796,17 +790,11 @@ public class GamePlayBH : Singleton<GamePlayBH>
             yield break;
         }
         abShoes = www.assetBundle;
-        Material ma = curShoes.material;
-        Texture tex2 = abShoes.LoadAsset<Texture>(vc.nameUniform);
-        curShoes2.material.mainTexture = tex2;
-        ma.mainTexture = tex2;
+        curShoes.material.mainTexture = curShoes2.material.mainTexture = abShoes.LoadAsset<Texture>(vc.nameUniform);
     }
     void ObjectShoes(ViewCharacter vc, AssetBundle ab)
     {
-        Material ma = curShoes.material;
-        Texture tex2 = ab.LoadAsset<Texture>(vc.nameUniform);
-        curShoes2.material.mainTexture = tex2;
-        ma.mainTexture = tex2;
+        curShoes.material.mainTexture = curShoes2.material.mainTexture = ab.LoadAsset<Texture>(vc.nameUniform);
     }
     #endregion
 

@@ -107,14 +107,8 @@ public class ProfileBH : Singleton<ProfileBH> {
 		head.GetComponent<Animator>().SetTrigger("idleFront");
 		body.GetComponent<Animator>().SetTrigger("idleFront");
 		body.GetComponentInChildren<Renderer>().material.mainTexture = head.GetComponentInChildren<Renderer>().material.mainTexture;
-		Material mat = curUniform.material;
-		Texture tex = uniforms [curIndex].uniform;
-		curUniform2.material.mainTexture = tex;
-		mat.mainTexture =  tex;
-		Material mat2 = curShoes.material;
-		tex = shoes[curIndex].uniform;
-		curShoes2.material.mainTexture = tex;
-		mat2.mainTexture = tex;
+		curUniform.material.mainTexture = curUniform2.material.mainTexture = uniforms [curIndex].uniform;
+		curShoes.material.mainTexture = curShoes2.material.mainTexture = shoes[curIndex].uniform;
 		GameManager.instance.userData.idHead = heads [curIndex].id;
 		GameManager.instance.userData.idUniform = uniforms [curIndex].id;
 		GameManager.instance.userData.idShoes = shoes [curIndex].id;

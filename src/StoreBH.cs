@@ -346,15 +346,8 @@ public class StoreBH : Singleton<StoreBH>
         // The body takes the head's texture so both parts match.
         body.GetComponentInChildren<Renderer>().material.mainTexture = head.GetComponentInChildren<Renderer>().material.mainTexture;
 
-        Material m = curUniform.material;
-        Texture t = ab.LoadAsset<Texture>(vc.nameUniform);
-        curUniform2.material.mainTexture = t;
-        m.mainTexture = t;
-
-        m = curShoes.material;
-        t = ab.LoadAsset<Texture>(vc.nameUniform);
-        curShoes2.material.mainTexture = t;
-        m.mainTexture = t;
+        curUniform.material.mainTexture = curUniform2.material.mainTexture = ab.LoadAsset<Texture>(vc.nameUniform);
+        curShoes.material.mainTexture = curShoes2.material.mainTexture = ab.LoadAsset<Texture>(vc.nameUniform);
 
         cvMain.SetActive(false);
         cvCoins.SetActive(true);
