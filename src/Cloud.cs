@@ -138,7 +138,6 @@ public class Cloud : Singleton<Cloud>
     {
         // Only the own picture file is deleted; other friend images in the folder are kept.
         string myPath = Application.persistentDataPath + "/FriendImages";
-        DirectoryInfo dinfoFriends = new DirectoryInfo(myPath);
         string filePath = myPath + "/my_own_img";
         if (File.Exists(filePath))
             File.Delete(filePath);

@@ -118,7 +118,6 @@ public class FeedBH : Singleton<FeedBH>
         // The list is new every call, so the coroutine started for an earlier page keeps its own
         // list.
         feeds = new List<Feed>();
-        feeds.Clear();
 
         // On exit indexFeed is one past the last copied entry, for example 25 when the feed has 25
         // entries and page is 2; Update compares it with the feed count to decide whether more
@@ -127,8 +126,7 @@ public class FeedBH : Singleton<FeedBH>
         {
             if (vc.feed.Count > indexFeed)
             {
-                Feed f = vc.feed[indexFeed];
-                feeds.Add(f);
+                feeds.Add(vc.feed[indexFeed]);
             }
             else
             {
@@ -146,9 +144,8 @@ public class FeedBH : Singleton<FeedBH>
     public void ArmaFeedNoConnection()
     {
         notInternet = true;
-        var nc = Instantiate(noConnectionCard, mainParent).GetComponent<ScrollEvents>();
-
-        var pa = Instantiate(playArcadeOffline, mainParent).GetComponent<ScrollEvents>();
+        Instantiate(noConnectionCard, mainParent);
+        Instantiate(playArcadeOffline, mainParent);
 
         MNP.HidePreloader();
     }

@@ -868,19 +868,19 @@ public class GamePlayBH : Singleton<GamePlayBH>
             {
                 if (GameObject.FindGameObjectsWithTag("EnemieObject").Length == 0)
                 {
-                    GameObject objetoEnemigo = Instantiate(mundos[nWorldInfinito].enemies[nEnemie]);
+                    Instantiate(mundos[nWorldInfinito].enemies[nEnemie]);
                     nEnemie += 1;
                 }
                 else if (nEnemie == 1)
                 {
                     GameObject.FindGameObjectWithTag("EnemieObject").GetComponentInChildren<EnemyController>().destroyEnemie = true;
-                    GameObject objetoEnemigo = Instantiate(mundos[nWorldInfinito].enemies[nEnemie]);
+                    Instantiate(mundos[nWorldInfinito].enemies[nEnemie]);
                     nEnemie += 1;
                 }
                 else if (nEnemie == 2)
                 {
                     GameObject.FindGameObjectWithTag("EnemieObject").GetComponentInChildren<EnemyController>().destroyEnemie = true;
-                    GameObject objetoEnemigo = Instantiate(mundos[nWorldInfinito].enemies[nEnemie]);
+                    Instantiate(mundos[nWorldInfinito].enemies[nEnemie]);
                     nEnemie += 1;
                 }
             }
@@ -888,12 +888,12 @@ public class GamePlayBH : Singleton<GamePlayBH>
             {
                 if (GameObject.FindGameObjectsWithTag("EnemieObject").Length == 0)
                 {
-                    GameObject objetoEnemigo = Instantiate(mundos[nWorldInfinito].enemies[nEnemie]);
+                    Instantiate(mundos[nWorldInfinito].enemies[nEnemie]);
                     nEnemie += 1;
                 }
                 else if (nEnemie == 1)
                 {
-                    GameObject objetoEnemigo = Instantiate(mundos[nWorldInfinito].enemies[nEnemie]);
+                    Instantiate(mundos[nWorldInfinito].enemies[nEnemie]);
                     nEnemie += 1;
                 }
                 else if (nEnemie == 2)
@@ -903,7 +903,7 @@ public class GamePlayBH : Singleton<GamePlayBH>
                     {
                         enemy.GetComponentInChildren<EnemyController>().destroyEnemie = true;
                     }
-                    GameObject objetoEnemigo = Instantiate(mundos[nWorldInfinito].enemies[nEnemie]);
+                    Instantiate(mundos[nWorldInfinito].enemies[nEnemie]);
                     nEnemie += 1;
                 }
             }
@@ -911,17 +911,17 @@ public class GamePlayBH : Singleton<GamePlayBH>
             {
                 if (GameObject.FindGameObjectsWithTag("EnemieObject").Length == 0)
                 {
-                    GameObject objetoEnemigo = Instantiate(mundos[nWorldInfinito].enemies[nEnemie]);
+                    Instantiate(mundos[nWorldInfinito].enemies[nEnemie]);
                     nEnemie += 1;
                 }
                 else if (nEnemie == 1)
                 {
-                    GameObject objetoEnemigo = Instantiate(mundos[nWorldInfinito].enemies[nEnemie]);
+                    Instantiate(mundos[nWorldInfinito].enemies[nEnemie]);
                     nEnemie += 1;
                 }
                 else if (nEnemie == 2)
                 {
-                    GameObject objetoEnemigo = Instantiate(mundos[nWorldInfinito].enemies[nEnemie]);
+                    Instantiate(mundos[nWorldInfinito].enemies[nEnemie]);
                     nEnemie += 1;
                 }
             }
@@ -1067,7 +1067,7 @@ public class GamePlayBH : Singleton<GamePlayBH>
         coinNumberIcon = 0;
         for (int i = 0; i < mundos[nWorldInfinito].steticObjects.Length; i++)
         {
-            GameObject bossItem = Instantiate(mundos[nWorldInfinito].steticObjects[i]);
+            Instantiate(mundos[nWorldInfinito].steticObjects[i]);
             if (mundos[nWorldInfinito].steticObjects[i].name == "Rayo")
             {
                 AudioController.Play(Settings.listAudios[AUDIOS.RAYO]);

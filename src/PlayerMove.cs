@@ -293,7 +293,6 @@ public class PlayerMove : MonoBehaviour {
         doVictory();
         yield return new WaitForSeconds(2);
           float t=0; 
-        float t2 = 0;
         Vector3 center = transform.position;
         center.x = 0;
 
@@ -320,7 +319,6 @@ public class PlayerMove : MonoBehaviour {
         // Rises to y=5 while scaling toward zero, then plays the movie and loads HomePlay.
         while(this.transform.position.y <= center.y){
             t+=0.01f;
-            t2+=t*2;
             this.transform.position = Vector3.Lerp(this.transform.position, center, t);
             this.transform.localScale = Vector3.Lerp(this.transform.localScale, Vector3.zero, t);
             if(t >= 1){
