@@ -1187,7 +1187,7 @@ public class Cloud : Singleton<Cloud>
         {
             yield return www;
 
-            image.sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0, 0));
+            image.sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), Vector2.zero);
         }
     }
     #endregion
@@ -1417,7 +1417,7 @@ public class Cloud : Singleton<Cloud>
 
             if (imgTexture != null)
             {
-                img.sprite = Sprite.Create(imgTexture, new Rect(0, 0, imgTexture.width, imgTexture.height), new Vector2(0, 0));
+                img.sprite = Sprite.Create(imgTexture, new Rect(0, 0, imgTexture.width, imgTexture.height), Vector2.zero);
                 yield break;
             }
 
@@ -1431,7 +1431,7 @@ public class Cloud : Singleton<Cloud>
                 {
                     InfoImage infoImage = new InfoImage { width = www.texture.width, height = www.texture.height };
                     PersistentFiles.PersistImage(www.texture, path, hashName, infoImage);
-                    img.sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0, 0));
+                    img.sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), Vector2.zero);
                 }
                 else
                 {

@@ -132,8 +132,8 @@ public class GamePlayBH : Singleton<GamePlayBH>
         while (Singleton<TutorialManager>.instance.coinsAvailable)
         {
             yield return new WaitForSeconds(frecuencia);
-            if (Singleton<TutorialManager>.instance.pasoTuto == 2 || Singleton<TutorialManager>.instance.pasoTuto == 3 ||
-                Singleton<TutorialManager>.instance.pasoTuto == 4 || !Singleton<TutorialManager>.instance.coinsAvailable)
+            if (Singleton<TutorialManager>.instance.pasoTuto == TUTORIAL_STEP.PUNCH_HEADING || Singleton<TutorialManager>.instance.pasoTuto == TUTORIAL_STEP.FIGHT_BOSS ||
+                Singleton<TutorialManager>.instance.pasoTuto == TUTORIAL_STEP.BOSS_DEFEAT || !Singleton<TutorialManager>.instance.coinsAvailable)
             {
                 yield break;
             }
@@ -748,9 +748,9 @@ public class GamePlayBH : Singleton<GamePlayBH>
         AnimatorOverrideController aoc = abHead.LoadAsset<AnimatorOverrideController>("bControler" + vc.nameCharacter);
         body.GetComponent<Animator>().runtimeAnimatorController = aoc;
         head.transform.parent = GameObject.FindGameObjectWithTag("MainPlayer").transform;
-        head.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
-        head.transform.localPosition = new Vector3(0.0f, 0.0f, 0.0f);
-        head.transform.localRotation = Quaternion.Euler(0.0f, 0.0f, 0.0f);
+        head.transform.localScale = Vector3.one;
+        head.transform.localPosition = Vector3.zero;
+        head.transform.localRotation = Quaternion.identity;
         body.GetComponentInChildren<Renderer>().material.mainTexture = head.GetComponentInChildren<Renderer>().material.mainTexture;
         GameObject.FindGameObjectWithTag("MainPlayer").GetComponent<PlayerMove>().anim = head.GetComponent<Animator>();
         

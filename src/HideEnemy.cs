@@ -22,8 +22,8 @@ public class HideEnemy : StateMachineBehaviour {
 
     public override void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
-        // Finishing this animation completes tutorial step 4.
-        if(GameManager.instance.gameState == GameState.Tutorial && Singleton<TutorialManager>.instance.pasoTuto == 4)
+        // Finishing this animation completes the tutorial's boss-defeat step.
+        if(GameManager.instance.gameState == GameState.Tutorial && Singleton<TutorialManager>.instance.pasoTuto == TUTORIAL_STEP.BOSS_DEFEAT)
         {
             Singleton<TutorialManager>.instance.FinishStep();
         }

@@ -101,9 +101,9 @@ public class ProfileBH : Singleton<ProfileBH> {
 	{
 		print(curIndex);
 		Destroy (head);
-		head = Instantiate (heads[curIndex].head, new Vector3(0,0,0), Quaternion.Euler(0, 180, 0), parent);
+		head = Instantiate (heads[curIndex].head, Vector3.zero, Quaternion.Euler(0, 180, 0), parent);
 		head.transform.localScale = new Vector3(2,2,2);
-		head.transform.localPosition = new Vector3(0,0,0);
+		head.transform.localPosition = Vector3.zero;
 		head.GetComponent<Animator>().SetTrigger("idleFront");
 		body.GetComponent<Animator>().SetTrigger("idleFront");
 		body.GetComponentInChildren<Renderer>().material.mainTexture = head.GetComponentInChildren<Renderer>().material.mainTexture;

@@ -27,7 +27,7 @@ public class Starting : MonoBehaviour {
 		// below skips both.
 		if (gm.userData.mainId > 0){
 			gm.RecorreTransaccionesCoinsPendientes ();
-			Singleton<Cloud>.instance.SetStatus (1, gm.userData.mainId);
+			Singleton<Cloud>.instance.SetStatus ((int)STATUS.ONLINE, gm.userData.mainId);
 		}
 
 		StartCoroutine (PlayVideoCoroutine());

@@ -338,9 +338,9 @@ public class StoreBH : Singleton<StoreBH>
         {
             Destroy(head);
         }
-        head = Instantiate(ab.LoadAsset<GameObject>(vc.nameCharacter), new Vector3(0, 0, 0), Quaternion.Euler(0f, 180f, 0f), parent);
+        head = Instantiate(ab.LoadAsset<GameObject>(vc.nameCharacter), Vector3.zero, Quaternion.Euler(0f, 180f, 0f), parent);
         head.transform.localScale = new Vector3(2f, 2f, 2f);
-        head.transform.localPosition = new Vector3(0f, 0f, 0f);
+        head.transform.localPosition = Vector3.zero;
         head.GetComponent<Animator>().SetTrigger("idleFront");
         body.GetComponent<Animator>().SetTrigger("idleFront");
         // The body takes the head's texture so both parts match.

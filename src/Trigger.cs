@@ -2,11 +2,11 @@ using UnityEngine;
 public class Trigger : MonoBehaviour
 {
     /// <summary>
-    /// Reacts only to Player-tagged colliders while the tutorial step is 2 or lower.
+    /// Reacts only to Player-tagged colliders up to the tutorial's heading step.
     /// </summary>
     private void OnTriggerEnter2D(Collider2D other)
     {
-        if (Singleton<TutorialManager>.instance.pasoTuto <= 2 && other.CompareTag("Player"))
+        if (Singleton<TutorialManager>.instance.pasoTuto <= TUTORIAL_STEP.PUNCH_HEADING && other.CompareTag("Player"))
         {
         }
     }
