@@ -210,7 +210,7 @@ public class ControlButtons : MonoBehaviour
         GameManager.instance.idCurrentUser = user_id;
         // Friend profiles are spotted by "Friend" in the name of the great-grandparent object, so
         // this depends on the list's hierarchy.
-        GameManager.instance.isProfileFriend = transform.parent.parent.parent.name.Contains("Friend") ? true : false;
+        GameManager.instance.isProfileFriend = transform.parent.parent.parent.name.Contains("Friend");
         Singleton<ScreenManager>.instance.sceneName = Settings.listLevels[SCENES.PROFILE];
         Singleton<ScreenManager>.instance.chargeLoading = true;
     }

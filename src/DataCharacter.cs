@@ -27,7 +27,7 @@ public class DataCharacter : MonoBehaviour
                 // hidden.
                 Singleton<ProfileBH>.instance.typeCharacterImage.sprite = (character.idType > 0) ? 
                     Singleton<ProfileBH>.instance.typeCharacters[character.idType - 1] : null;
-                Singleton<ProfileBH>.instance.typeCharacterImage.gameObject.SetActive((character.idType > 0));
+                Singleton<ProfileBH>.instance.typeCharacterImage.gameObject.SetActive(character.idType > 0);
                 Singleton<ProfileBH>.instance.cvCharacterDesc.SetActive(true);
                 Singleton<ProfileBH>.instance.urlShareImage = character.shareImageUrl;
                 Singleton<ProfileBH>.instance.parent.localPosition = Singleton<ProfileBH>.instance.positionVistacharacter.localPosition;

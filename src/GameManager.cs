@@ -83,7 +83,7 @@ public class GameManager {
         {
             GameManager.instance.itemsDistOrPu.Add(item);
         }
-        GameManager.instance.challengeBet = (bet);
+        GameManager.instance.challengeBet = bet;
         Singleton<ScreenManager>.instance.sceneName = Settings.listLevels[SCENES.GAMEPLAYINFINITO];
         Singleton<ScreenManager>.instance.chargeLoading = true;
         GameManager.instance.isChallenge = true;

@@ -484,7 +484,7 @@ public class GamePlayBH : Singleton<GamePlayBH>
             nWorldLevels = short.Parse(Singleton<ScreenManager>.instance.ScenarioACargar.Attribute("nWorldLevels").Value);
             // Any non-zero value enables the boss. Start then waits for the boss animation instead
             // of entering Start itself.
-            bossEnabled = short.Parse(Singleton<ScreenManager>.instance.ScenarioACargar.Attribute("boossEnabled").Value) == 0 ? false : true;
+            bossEnabled = short.Parse(Singleton<ScreenManager>.instance.ScenarioACargar.Attribute("boossEnabled").Value) != 0;
             IEnumerable<XElement> objElements = Singleton<ScreenManager>.instance.ScenarioACargar.Elements("Objeto");
             foreach (XElement xe in objElements)
             {
