@@ -39,25 +39,25 @@ public class AjusteMundial : MonoBehaviour
         }
 
     }
-    public void SetDistractors(GameObject id)
+    public void SetDistractors(GameObject option)
     {
         AudioController.Play(Settings.listAudios[AUDIOS.BOTON]);
 
         // The first child's Image acts as the checkmark, and its enabled flag is the only record
         // of whether this option is selected.
-        if (!id.transform.GetChild(0).GetComponent<Image>().enabled)
+        if (!option.transform.GetChild(0).GetComponent<Image>().enabled)
         {
-            id.transform.GetChild(0).GetComponent<Image>().enabled = true;
+            option.transform.GetChild(0).GetComponent<Image>().enabled = true;
             // The GameObject name must parse as an int, or int.Parse throws before the id is
             // added.
-            Singleton<AjusteaPuesta>.instance.challenge.distractores.Add( int.Parse(id.name));
+            Singleton<AjusteaPuesta>.instance.challenge.distractores.Add( int.Parse(option.name));
         }
         else
         {
-            id.transform.GetChild(0).GetComponent<Image>().enabled = false;
+            option.transform.GetChild(0).GetComponent<Image>().enabled = false;
             foreach(int a in Singleton<AjusteaPuesta>.instance.challenge.distractores)
             {
-                if(a == int.Parse(id.name))
+                if(a == int.Parse(option.name))
                 {
                     // Only the first matching id is removed; the break leaves the loop before the
                     // modified list is iterated again.
@@ -70,21 +70,21 @@ public class AjusteMundial : MonoBehaviour
     /// <summary>
     /// Same toggle rule as the distractor buttons, applied to the power-up list.
     /// </summary>
-    public void SetPowerUps(GameObject id)
+    public void SetPowerUps(GameObject option)
     {
         AudioController.Play(Settings.listAudios[AUDIOS.BOTON]);
 
-        if (!id.transform.GetChild(0).GetComponent<Image>().enabled)
+        if (!option.transform.GetChild(0).GetComponent<Image>().enabled)
         {
-            id.transform.GetChild(0).GetComponent<Image>().enabled = true;
-            Singleton<AjusteaPuesta>.instance.challenge.powerUps.Add(int.Parse(id.name));
+            option.transform.GetChild(0).GetComponent<Image>().enabled = true;
+            Singleton<AjusteaPuesta>.instance.challenge.powerUps.Add(int.Parse(option.name));
         }
         else
         {
-            id.transform.GetChild(0).GetComponent<Image>().enabled = false;
+            option.transform.GetChild(0).GetComponent<Image>().enabled = false;
             foreach (int a in Singleton<AjusteaPuesta>.instance.challenge.powerUps)
             {
-                if (a == int.Parse(id.name))
+                if (a == int.Parse(option.name))
                 {
                     Singleton<AjusteaPuesta>.instance.challenge.powerUps.Remove(a);
                     break;

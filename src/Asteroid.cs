@@ -21,11 +21,11 @@ void Update () {
         // journeyTime has passed.
         if (transform.position != sunset.position)
         {
-            var center = sunrise.position;
+            var start = sunrise.position;
 
             var fracComplete = (Time.time - startTime) / journeyTime;
 
-            transform.position = Vector3.Slerp(center, sunset.position, fracComplete);
+            transform.position = Vector3.Slerp(start, sunset.position, fracComplete);
         }
         else
         {

@@ -1099,8 +1099,8 @@ public class Cloud : Singleton<Cloud>
             if (download.error == null && download.text != null && download.text.Length > 0)
             {
                 print(download.text + "*******************************");
-                ViewProfile vLeader = JsonUtility.FromJson<ViewProfile>(download.text);
-                ProfileBH.instance.ArmaProfile(vLeader);
+                ViewProfile viewProfile = JsonUtility.FromJson<ViewProfile>(download.text);
+                ProfileBH.instance.ArmaProfile(viewProfile);
             }
             if (download.error != null)
             {
@@ -1281,12 +1281,12 @@ public class Cloud : Singleton<Cloud>
         // The device model is sent in the osversion field.
         tokenFireBase.osversion = SystemInfo.deviceModel;
 
-        string cupJson = JsonUtility.ToJson(tokenFireBase);
+        string tokenJson = JsonUtility.ToJson(tokenFireBase);
 
         Dictionary<string, string> headers = new Dictionary<string, string>();
         headers.Add("Content-Type", "application/json");
 
-        byte[] pData = Encoding.UTF8.GetBytes(cupJson.ToCharArray());
+        byte[] pData = Encoding.UTF8.GetBytes(tokenJson.ToCharArray());
 
         using (WWW download = new WWW(URLs.urlPNRegister, pData, headers))
         {

@@ -340,13 +340,13 @@ public class ControlButtons : MonoBehaviour
                 GameManager.Instance.currentChallenge.challenge_id = challengeInfo.id;
                 // The challenge's distractor ids are passed along, and the power-up list is always
                 // empty.
-                List<int> ituList = new List<int>();
+                List<int> distractorsList = new List<int>();
                 List<int> powerUpsList = new List<int>();
                 foreach (var item in challengeInfo.distractors)
                 {
-                    ituList.Add(item.id);
+                    distractorsList.Add(item.id);
                 }
-                GameManager.Instance.GoToChallenge("Challenge", ituList, powerUpsList,betSecretChallenge);
+                GameManager.Instance.GoToChallenge("Challenge", distractorsList, powerUpsList,betSecretChallenge);
                 break;
 
             case 8:

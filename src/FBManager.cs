@@ -88,14 +88,14 @@ public class FBManager : MonoBehaviour
     IEnumerator downloadAndCacheOwnImg()
     {
 
-        int x = 0;
+        int frames = 0;
         // Waits for another load to finish, giving up after 100 frames so a stuck flag cannot
         // block forever.
         while (isLoadOrDownloadImg)
         {
-            x += 1;
+            frames += 1;
             yield return null; // wait for a frame                
-            if (x >= 100)
+            if (frames >= 100)
             {
                 break;
             }

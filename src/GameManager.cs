@@ -8,7 +8,7 @@ using UnityEngine;
 /// Class that stores relevant information of the game.
 /// </summary>
 public class GameManager {
-    static int i = 0;
+    static int stateChangeCount = 0;
     public static GameManager instance;
     public GameManager()
     {
@@ -34,7 +34,7 @@ public class GameManager {
 
     public void SetGameState(GameState state)
     {
-        i++;
+        stateChangeCount++;
         gameState = state;
         handler(state);
     }

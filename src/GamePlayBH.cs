@@ -579,10 +579,10 @@ public class GamePlayBH : Singleton<GamePlayBH>
             }
 
             // Example: a timerSec of 125.7 shows 02:05.
-            string Timer = Mathf.Floor(timerSec / 60).ToString("00");//Minutes
-            string Timer2 = Mathf.Floor(timerSec % 60).ToString("00");//Seconds
+            string minutes = Mathf.Floor(timerSec / 60).ToString("00");//Minutes
+            string seconds = Mathf.Floor(timerSec % 60).ToString("00");//Seconds
 
-            temporizador.text = Timer + ":" + Timer2;
+            temporizador.text = minutes + ":" + seconds;
             // The integer second stays at 45, 90 or 135 for many frames. challengeCoinInstance
             // blocks repeats and is cleared 2 s later, after the second has passed, so one coin
             // appears per mark in challenge mode.
@@ -1435,8 +1435,8 @@ public class GamePlayBH : Singleton<GamePlayBH>
                 }
                 else
                 {
-                    string timer1;
-                    string timer2;
+                    string minutes;
+                    string seconds;
                     switch (viewChallengeResult.result)
                     {
                         case "ganado":
@@ -1454,9 +1454,9 @@ public class GamePlayBH : Singleton<GamePlayBH>
                             btnsWintutoChall.SetActive(true);
                             txtWinChallenge.text = "You win the challenge and gain " + viewChallengeResult.coins.ToString() + " coins";
                             txtCoinsGained.text = viewChallengeResult.coins.ToString();
-                            timer1 = Mathf.Floor(gm.currentChallenge.score / 60).ToString("00");//Minutes
-                            timer2 = Mathf.Floor(gm.currentChallenge.score % 60).ToString("00");//Seconds
-                            txtTimeScore.text = timer1 + ":" + timer2;
+                            minutes = Mathf.Floor(gm.currentChallenge.score / 60).ToString("00");//Minutes
+                            seconds = Mathf.Floor(gm.currentChallenge.score % 60).ToString("00");//Seconds
+                            txtTimeScore.text = minutes + ":" + seconds;
                             if (!string.IsNullOrEmpty(gm.userData.fbUserName))
                             {
                                 myName.text = gm.userData.fbUserName;
@@ -1521,9 +1521,9 @@ public class GamePlayBH : Singleton<GamePlayBH>
                             btnsWintutoChall.SetActive(true);
                             txtCoinsBet.text = gm.challengeBet.ToString();
                             gm.challengeBet = 0;
-                            timer1 = Mathf.Floor(gm.currentChallenge.score / 60).ToString("00");//Minutes
-                            timer2 = Mathf.Floor(gm.currentChallenge.score % 60).ToString("00");//Seconds
-                            txtTimeScoreWaiting.text = timer1 + ":" + timer2;
+                            minutes = Mathf.Floor(gm.currentChallenge.score / 60).ToString("00");//Minutes
+                            seconds = Mathf.Floor(gm.currentChallenge.score % 60).ToString("00");//Seconds
+                            txtTimeScoreWaiting.text = minutes + ":" + seconds;
                             playerGO.GetComponent<PlayerMove>().anim.SetTrigger("idleFront");
                             playerGO.GetComponent<PlayerMove>().animBody.SetTrigger("idleFront");
                             break;

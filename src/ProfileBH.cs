@@ -185,19 +185,19 @@ public class ProfileBH : Singleton<ProfileBH> {
 		ajusteApuesta.GetComponent<AjusteaPuesta>().OnEnable();
 	}
 
-	public void UnloadAssets(bool type)
+	public void UnloadAssets(bool unloadAllLoadedObjects)
 	{
 		if(abHead != null){
-			abHead.Unload(type);
+			abHead.Unload(unloadAllLoadedObjects);
 		}
 		if(abUniform != null){
-			abUniform.Unload(type);
+			abUniform.Unload(unloadAllLoadedObjects);
 		}
 		if(abShoes != null){
-			abShoes.Unload(type);
+			abShoes.Unload(unloadAllLoadedObjects);
 		}
 		if(ab != null){
-			ab.Unload(type);
+			ab.Unload(unloadAllLoadedObjects);
 		}
 	}
 	void OnDestroy()

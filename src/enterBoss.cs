@@ -6,11 +6,11 @@ using UnityEngine;
 /// </summary>
 public class enterBoss : StateMachineBehaviour {
     bool notYet;
-    Rex3d tempR;
+    Rex3d rex;
     public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
         notYet = true;
-        tempR = GameObject.FindGameObjectWithTag("Boss").GetComponent<Rex3d>();
+        rex = GameObject.FindGameObjectWithTag("Boss").GetComponent<Rex3d>();
         
 	}
 
@@ -18,7 +18,7 @@ public class enterBoss : StateMachineBehaviour {
     {
         // The notYet latch makes this fire once per state entry even though the update runs every
         // frame.
-        if(stateInfo.normalizedTime >= tempR.timeRugido && notYet)        
+        if(stateInfo.normalizedTime >= rex.timeRugido && notYet)        
         {
             notYet = false;           
             GamePlayBH.bossToInstantiate = true;
@@ -36,23 +36,23 @@ public class enterBoss : StateMachineBehaviour {
         }
         else
         {
-            BossController b = GameObject.Find("SpawnBoss").GetComponent<BossController>();
+            BossController bossController = GameObject.Find("SpawnBoss").GetComponent<BossController>();
             // Infinite mode restarts at full health; thirds are 0.333 and 0.667.
             BossController.currentBossHealth = 1;
-            b.currentBossHealthThird = BossController.currentBossHealth / 3;
-            b.currentBossHealthTwoThirds = b.currentBossHealthThird + b.currentBossHealthThird;
+            bossController.currentBossHealthThird = BossController.currentBossHealth / 3;
+            bossController.currentBossHealthTwoThirds = bossController.currentBossHealthThird + bossController.currentBossHealthThird;
 
             if (GamePlayBH.bossToInstantiate)
             {
-                b.attackItemMouthPosition = GameObject.FindGameObjectWithTag("BossSpawner").transform;
+                bossController.attackItemMouthPosition = GameObject.FindGameObjectWithTag("BossSpawner").transform;
                 
             }
             GamePlayBH.bossIsDead = false;
-            TrexTriggerDown t1= GameObject.Find("triggerDown").GetComponent<TrexTriggerDown>();
-            t1.col2D.enabled = false;
+            TrexTriggerDown triggerDown= GameObject.Find("triggerDown").GetComponent<TrexTriggerDown>();
+            triggerDown.col2D.enabled = false;
             // Same first wait range as at game start: 9 to 11 seconds.
-            t1.randomAttackingTime = Random.Range(9, 12);
-            t1.EjecutaAtack();
+            triggerDown.randomAttackingTime = Random.Range(9, 12);
+            triggerDown.EjecutaAtack();
             GamePlayBH.bossIntro = true;
         }       
     }
