@@ -89,7 +89,7 @@ public class StoreTests : ListTests
         var cris = Cards("characterIAP").Single(c => c.idCharacter == 13);
         UnityPurchasing.PayNextPurchase = true;
         cris.PurchaseProduct();
-        Assert.True(Engine.RunUntil(() => server.Players[0].items.Contains(13) && store.head.name == "Cris(Clone)" && WWW.Pending == 0));
+        Assert.True(Engine.RunUntil(() => server.Players[0].items.Contains(13) && store.head.name == "Cris(Clone)") && RunUntilAnswered());
         Assert.Empty(gm.userData.viewTransactions);
     }
 }
